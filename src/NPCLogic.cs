@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class NPCLogic : MonoBehaviour
+{
+    private bool isMe = false;
+    public int NPCIndex = 1;
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject == JBRoomLogic.mInstance.localPlayer&&
+            JBRoomLogic.mInstance.localCharacter.playerAttributes.team==PunTeams.Team.robber)
+        {
+            if(NPCIndex==2)
+            {
+                if (JBRoomLogic.mInstance.localCharacter.playerAttributes.weapon == "Purse")//背着钱包才能触发
+                {
+                    SecretPassageDirector.mInstance.NPCDialogInMessFunc(NPCIndex, true);
+                    isMe = true;
+                }
+            }
+            else
+            {
+                SecretPassageDirector.mInstance.NPCDialogInMessFunc(NPCIndex, true);
+            }
+            
+        }
+    }
+    void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject == JBRoomLogic.mInstance.localPlayer&&
+            JBRoomLogic.mInstance.localCharacter.playerAttributes.team==PunTeams.Team.robber)
+        {
+            if (NPCIndex == 2)
+            {
+                if (isMe)
+                {
+                    isMe = false;
+                    SecretPassageDirector.mInstance.NPCDialogInMessFunc(NPCIndex, false);
+                }
+            }
+            else
+            {
+                SecretPassageDirector.mInstance.NPCDialogInMessFunc(NPCIndex, false);
+            }
+        }
+    }
+    
+}
