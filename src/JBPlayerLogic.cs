@@ -213,10 +213,10 @@ public class JBPlayerLogic : MonoBehaviour
                             {
                                 JBRPC.mInstance.OpenChest(chestIndex);
                                 JBRoomLogic.mInstance.localCharacter.audioManager.PlayOneShot(JBRoomLogic.mInstance.localCharacter.audioManager.openChest);
-                                ChestInfo info = new ChestInfo();
-                                info.index = chestIndex;
-                                info.infoList = GameDataKit.GetChestItemInfoListByIndex(JBNetworkGlobalInfo.mInstance.chestData, chestIndex);
-                                UIChestManager.mInstance.RefreshChestNode(info);
+                                ChestInfo chestInfo = new ChestInfo();
+                                chestInfo.index = chestIndex;
+                                chestInfo.infoList = GameDataKit.GetChestItemInfoListByIndex(JBNetworkGlobalInfo.mInstance.chestData, chestIndex);
+                                UIChestManager.mInstance.RefreshChestNode(chestInfo);
                             }
                         }
                         break;
@@ -397,10 +397,10 @@ public class JBPlayerLogic : MonoBehaviour
                     {
                         JBRPC.mInstance.OpenChest(chestIndex);
                         JBRoomLogic.mInstance.localCharacter.audioManager.PlayOneShot(JBRoomLogic.mInstance.localCharacter.audioManager.openChest);
-                        ChestInfo info = new ChestInfo();
-                        info.index = chestIndex;
-                        info.infoList = GameDataKit.GetChestItemInfoListByIndex(JBNetworkGlobalInfo.mInstance.chestData, chestIndex);
-                        UIChestManager.mInstance.RefreshChestNode(info);
+                        ChestInfo chestInfo = new ChestInfo();
+                        chestInfo.index = chestIndex;
+                        chestInfo.infoList = GameDataKit.GetChestItemInfoListByIndex(JBNetworkGlobalInfo.mInstance.chestData, chestIndex);
+                        UIChestManager.mInstance.RefreshChestNode(chestInfo);
                     }
                 }
                 break;

@@ -1,0 +1,19 @@
+// Prefab builders: "ChestPrefab1"/"ChestPrefab2", the chests the master lays out (a "Chest" collider the attack
+// raycast hits, and the lid's Animator).
+using UnityEngine;
+
+public static class ChestPrefabs
+{
+    public static GameObject Build(string name)
+    {
+        GameObject root = EngineHost.NewPrefab(name);
+        root.SetActive(false);
+        root.tag = "Chest";
+        root.AddComponent<BoxCollider>().size = new Vector3(1.2f, 1, 0.8f);
+        ChestPrefab chest = root.AddComponent<ChestPrefab>();
+        MatchRegistry.View(root, 0);
+        chest.chestLid = MatchRegistry.Go("chestLid", root.transform, new Vector3(0, 0.5f, 0), typeof(Animator));
+        root.SetActive(true);
+        return root;
+    }
+}

@@ -1,0 +1,4 @@
+// Type of JBPlayerLogic's unused curWeaponType field; no value is ever named.
+public enum WeaponType
+{
+}
