@@ -99,7 +99,7 @@ public static class Host
             foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 var ft = f.FieldType;
-                bool serialized = f.IsPublic ? !f.IsNotSerialized && f.GetCustomAttribute<HideInInspector>() == null
+                bool serialized = f.IsPublic ? f.GetCustomAttribute<NonSerializedAttribute>() == null && f.GetCustomAttribute<HideInInspector>() == null
                                              : f.GetCustomAttribute<SerializeField>() != null;
                 if (!serialized || skip.Contains(f.Name) || f.GetValue(component) as Object != null) continue;
                 if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && ft.Namespace != null && ft.Namespace.StartsWith("UnityEngine"))) continue;
