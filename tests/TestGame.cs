@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the game in the test process as the example's host does: scenes from its builders, frames without waiting for real time.
+public static class TestGame
+{
+    static readonly string Root = FindRoot();
+    static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+
+    static TestGame()
+    {
+        Environment.SetEnvironmentVariable("GAME_PREFS_FILE", Path.Combine(Path.GetTempPath(), "jbtests-" + Environment.ProcessId + ".prefs"));
+        Host.Register();
+    }
+
+    // A fresh start: nothing saved, nothing alive, then the scene is built.
+    public static void Start(string scene, bool keepPrefs = false)
+    {
+        EngineHost.Reset();
+        if (!keepPrefs) PlayerPrefs.DeleteAll();
+        Host.Start(scene);
+    }
+
+    public static string Run(params string[] commands) => string.Join("\n", commands.Select(Host.Exec));
+
+    public static T Find<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault();
+
+    static string FindRoot()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "Program.sln"))) dir = dir.Parent;
+        return dir.FullName;
+    }
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    static Process Launch(string dll, string address, string prefs)
+    {
+        var info = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        info.Environment["PHOTON_SERVER"] = address;
+        if (prefs != null) info.Environment["GAME_PREFS_FILE"] = prefs;
+        return Process.Start(info);
+    }
+
+    // The Photon server stand-in on a free loopback port; this process's client is pointed at it. Dispose stops it.
+    public static Process StartServer()
+    {
+        string address = "127.0.0.1:" + FreePort();
+        Environment.SetEnvironmentVariable("PHOTON_SERVER", address);
+        var server = Launch(Path.Combine(Root, "stubs", "PhotonServer", "bin", Config, "net10.0", "PhotonServer.dll"), address, null);
+        server.StandardOutput.ReadLine();
+        server.BeginOutputReadLine();
+        return server;
+    }
+
+    // A second player: the example program with its own prefs, fed the given commands; its output is read when it ends.
+    public static Process StartPlayer(params string[] commands)
+    {
+        var player = Launch(Path.Combine(Root, "example", "bin", Config, "net10.0", "Example.dll"),
+            Environment.GetEnvironmentVariable("PHOTON_SERVER"), Path.Combine(Path.GetTempPath(), "jbtests-" + Guid.NewGuid() + ".prefs"));
+        foreach (var c in commands) player.StandardInput.WriteLine(c);
+        player.StandardInput.Close();
+        return player;
+    }
+}
