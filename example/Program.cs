@@ -16,6 +16,7 @@ public static class Program
         }) { IsBackground = true }.Start();
         Host.RealTime = true;
         Host.Register();
+        UserdataController.SetSceneNameToGo("UIHome"); // a launch leads home, whichever scene the last run went to
         Host.Start("UILoadingScene");
         while (!lines.IsCompleted)
         {

@@ -102,11 +102,12 @@ public static class UIHome
         B("Button(Close)", hd.recommendAppTipNode.transform, hd.CloseRecommendAppTipNode);
 
         // settings, more games, eula, warehouse
-        T("Toggle(Music)", setting.transform, true, hd.OnSetttingBGMToggleValueChanged);
-        T("Toggle(Sound)", setting.transform, true, hd.OnSetttingUIToggleValueChanged);
-        T("Toggle(FirstView)", setting.transform, true, hd.OnSetttingFirstViewToggleValueChanged);
+        // the toggles show the saved settings (no home script loads them)
+        T("Toggle(Music)", setting.transform, UserdataController.GetMusic(), hd.OnSetttingBGMToggleValueChanged);
+        T("Toggle(Sound)", setting.transform, UserdataController.GetSoundFx(), hd.OnSetttingUIToggleValueChanged);
+        T("Toggle(FirstView)", setting.transform, UserdataController.GetFirstView(), hd.OnSetttingFirstViewToggleValueChanged);
         hd.faceCameraSettingObj = Node("FaceCameraSettingObj", setting.transform);
-        hd.faceCameraToggle = T("Toggle(FaceCam)", hd.faceCameraSettingObj.transform, false, hd.OnSetttingFaceCamToggleValueChanged);
+        hd.faceCameraToggle = T("Toggle(FaceCam)", hd.faceCameraSettingObj.transform, UserdataController.GetFaceCamera(), hd.OnSetttingFaceCamToggleValueChanged);
         hd.moregame_grid = Host.Obj("Grid(MoreGame)", more.transform);
         UnityAction[] games = { hd.OnMoreGameGame0GetBtnPressed, hd.OnMoreGameGame1GetBtnPressed, hd.OnMoreGameGame2GetBtnPressed,
             hd.OnMoreGameGame3GetBtnPressed, hd.OnMoreGameGame4GetBtnPressed, hd.OnMoreGameGame5GetBtnPressed };
@@ -200,6 +201,7 @@ public static class UIHome
         sk.buyNode = Node("BuyNode", k);
         B("Button(Buy)", sk.buyNode.transform, sk.OnShopSkinBuyBtnPressed);
         sk.equipBtn = B("Button(Equip)", k, sk.OnShopSkinEquipBtnPressed).gameObject;
+        Host.Label("Text", sk.equipBtn.transform, "EQUIP");
         sk.equipStatusImg = Host.Obj("Image(Equipped)", k, typeof(Image)).GetComponent<Image>();
         Host.Label("Text", sk.equipStatusImg.transform, "EQUIPPED");
         sk.lockLogoObj = Node("LockLogoObj", k);
