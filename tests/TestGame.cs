@@ -24,9 +24,23 @@ public static class TestGame
     // A fresh start: nothing saved, nothing alive, then the scene is built.
     public static void Start(string scene, bool keepPrefs = false)
     {
+        PhotonNetwork.Disconnect();
         EngineHost.Reset();
         if (!keepPrefs) PlayerPrefs.DeleteAll();
         Host.Start(scene);
+    }
+
+    // Frames, with real time for the network to answer, until done (false after 15 s of real time).
+    public static bool Until(Func<bool> done)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > 15) return false;
+            Host.Frames(Host.Step);
+            System.Threading.Thread.Sleep(5);
+        }
+        return true;
     }
 
     public static string Run(params string[] commands) => string.Join("\n", commands.Select(Host.Exec));
@@ -54,7 +68,19 @@ public static class TestGame
         var info = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
         info.Environment["PHOTON_SERVER"] = address;
         if (prefs != null) info.Environment["GAME_PREFS_FILE"] = prefs;
-        return Process.Start(info);
+        var p = new Owned { StartInfo = info };
+        p.Start();
+        return p;
+    }
+
+    // A started process that Dispose ends (with its children), so `using var` stops it.
+    class Owned : Process
+    {
+        protected override void Dispose(bool disposing)
+        {
+            try { if (!HasExited) Kill(true); } catch (InvalidOperationException) { }
+            base.Dispose(disposing);
+        }
     }
 
     // The Photon server stand-in on a free loopback port; this process's client is pointed at it. Dispose stops it.
@@ -64,11 +90,12 @@ public static class TestGame
         Environment.SetEnvironmentVariable("PHOTON_SERVER", address);
         var server = Launch(Path.Combine(Root, "stubs", "PhotonServer", "bin", Config, "net10.0", "PhotonServer.dll"), address, null);
         server.StandardOutput.ReadLine();
-        server.BeginOutputReadLine();
+        _ = server.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
         return server;
     }
 
-    // A second player: the example program with its own prefs, fed the given commands; its output is read when it ends.
+    // A second player: the example program with its own prefs, fed the given commands; it ends after the last one
+    // (read its output then). Dispose ends it.
     public static Process StartPlayer(params string[] commands)
     {
         var player = Launch(Path.Combine(Root, "example", "bin", Config, "net10.0", "Example.dll"),

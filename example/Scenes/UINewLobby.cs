@@ -67,7 +67,7 @@ public static class UINewLobby
         });
 
         // Room cells in a group without switch-off, so a second click on the chosen cell fires with isOn true.
-        ToggleGroup list = MatchRegistry.Go("RoomList", t, typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        ToggleGroup list = MatchRegistry.Go("RoomList", t, typeof(ToggleGroup), typeof(RoomListView)).GetComponent<ToggleGroup>();
         list.allowSwitchOff = false;
         GameObject cellPrefab = RoomCellPrefab.Build();
         for (int i = 1; i <= Cells; i++)
@@ -77,7 +77,28 @@ public static class UINewLobby
             cell.transform.SetParent(list.transform);
             UIRoomInfoPrefab info = cell.GetComponent<UIRoomInfoPrefab>();
             MatchRegistry.Hook(cell.GetComponent<Toggle>(), list, false, info.ChosenRoom);
+            cell.SetActive(false);
         }
         root.SetActive(true);
+    }
+}
+
+// The lobby's room list screen (not in src): one cell a listed room, refreshed when the lobby's list arrives.
+public class RoomListView : MonoBehaviour
+{
+    void OnReceivedRoomListUpdate()
+    {
+        RoomInfo[] rooms = PhotonNetwork.GetRoomList();
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            GameObject cell = transform.GetChild(i).gameObject;
+            cell.SetActive(i < rooms.Length);
+            if (i >= rooms.Length) continue;
+            UIRoomInfoPrefab info = cell.GetComponent<UIRoomInfoPrefab>();
+            info.mGoCreator.text = rooms[i].customProperties["creator"] as string;
+            info.mGoRoomName.text = rooms[i].name;
+            info.mGoPlayerNumInfo.text = rooms[i].playerCount + "/" + rooms[i].maxPlayers;
+            info.mGoRoomJoinable.gameObject.SetActive(rooms[i].open);
+        }
     }
 }

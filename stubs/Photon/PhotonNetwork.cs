@@ -32,7 +32,7 @@ public static class PhotonNetwork
     static readonly Dictionary<int, GameObject> instantiated = new Dictionary<int, GameObject>();
     static RoomInfo[] roomList = new RoomInfo[0];
     static int masterId, lastViewN, ping;
-    static bool loading;
+    static bool loading, settling;
     static float sendTimer, pingTimer;
     static readonly Stopwatch clock = Stopwatch.StartNew();
 
@@ -182,9 +182,10 @@ public static class PhotonNetwork
         EngineHost.SceneLoaded += OnSceneLoaded;
     }
 
+    // Held one frame more: the new scene's Start methods run before the first message, as PUN dispatches in an Update.
     static void OnSceneLoaded(string sceneName)
     {
-        loading = false;
+        settling = true;
     }
 
     static void ReadLoop(object o)
@@ -208,6 +209,11 @@ public static class PhotonNetwork
 
     static void OnFrame()
     {
+        if (settling)
+        {
+            settling = loading = false;
+            return;
+        }
         Conn c = conn;
         byte[] f;
         while (c != null && conn == c && !loading && EngineHost.PendingScene == null && c.queue.TryDequeue(out f))

@@ -1,5 +1,5 @@
-// Stand-in for uGUI's UnityEngine.UI.Toggle and ToggleGroup: isOn fires onValueChanged when it changes; a toggle turned on
-// turns the other active toggles of its group off; without allowSwitchOff the last toggle on in a group stays on.
+// Stand-in for uGUI's UnityEngine.UI.Toggle and ToggleGroup: setting isOn to a new value fires onValueChanged; a toggle turned on
+// turns the other active toggles of its group off; without allowSwitchOff the last toggle on in a group stays on (and fires true).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -20,14 +20,13 @@ namespace UnityEngine.UI
             set
             {
                 if (value == m_IsOn) return;
-                bool old = m_IsOn;
                 m_IsOn = value;
                 if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.allowSwitchOff && !m_Group.AnyTogglesOn())))
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);
                 }
-                if (m_IsOn != old) onValueChanged.Invoke(m_IsOn);
+                onValueChanged.Invoke(m_IsOn);
             }
         }
 
