@@ -271,20 +271,29 @@ public static class Host
         var type = FindType(spec.Substring(0, dot));
         string name = spec.Substring(dot + 1);
         var args = w.Skip(2).ToList();
-        var m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy)
-            .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Count) ?? throw new Exception("no method " + spec + " with " + args.Count + " args");
+        const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+        // a field or property (no args) reads what an object reports, e.g. the material a preview wears
+        var member = args.Count == 0 ? type.GetField(name, all) as MemberInfo ?? type.GetProperty(name, all) : null;
+        var m = member is PropertyInfo p ? p.GetMethod : type.GetMethods(all).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Count);
+        if (m == null && !(member is FieldInfo)) throw new Exception("no method " + spec + " with " + args.Count + " args");
+        bool isStatic = m?.IsStatic ?? ((FieldInfo)member).IsStatic;
         object target = null;
-        if (!m.IsStatic)
+        if (!isStatic)
         {
             target = on != null ? on.GetComponent(type) : Object.FindObjectsOfType(type).FirstOrDefault();
             if (target as Object == null) throw new Exception("no live " + type.Name + (on != null ? " on " + on.name : ""));
         }
+        if (m == null) return spec + " = " + Value(((FieldInfo)member).GetValue(target));
+        if (member != null) return spec + " = " + Value(m.Invoke(target, null));
         var ps = m.GetParameters();
         var values = new object[args.Count];
         for (int i = 0; i < args.Count; i++) values[i] = Convert(args[i], ps[i].ParameterType);
         var r = m.Invoke(target, values);
         return "called " + spec + (m.ReturnType == typeof(void) ? "" : " -> " + r);
     }
+
+    static string Value(object v) => v is Object o ? (o == null ? "null" : o.name != "" ? o.name : o.GetType().Name) : v is System.Collections.IEnumerable e && !(v is string)
+        ? "[" + string.Join(", ", e.Cast<object>().Select(Value)) + "]" : v?.ToString() ?? "null";
 
     static object Convert(string s, Type t)
     {

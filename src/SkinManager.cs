@@ -84,6 +84,7 @@ public class SkinManager : MonoBehaviour
         SkinEntity skin = new SkinEntity();
         skin.name = "Custom_" + (number + 1);
         skin.tex = new Texture2D(skinWidth, skinHeight);
+        skin.tex.name = skin.name;
         myCustomSkinEntityList.Add(skin);
         SaveCustomSkins();
         OpenEditor(skin);
@@ -152,6 +153,7 @@ public class SkinManager : MonoBehaviour
             SkinEntity entity = new SkinEntity();
             entity.name = skinName;
             entity.tex = new Texture2D(skinWidth, skinHeight);
+            entity.tex.name = skinName;
             entity.tex.LoadImage(Convert.FromBase64String(PlayerPrefs.GetString(skinDataKey + skinName, string.Empty)));
             myCustomSkinEntityList.Add(entity);
         }

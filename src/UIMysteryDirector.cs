@@ -210,21 +210,21 @@ public class UIMysteryDirector : MonoBehaviour
         switch (curGearData.tag)
         {
             case MysteryShopItemTags.ArmorHandbook:
-                armor_random = UnityEngine.Random.Range(0, armorList.Count - 1);
+                armor_random = UnityEngine.Random.Range(0, armorList.Count);
                 while (armorList[armor_random].name == "Armor2")
                 {
-                    armor_random = UnityEngine.Random.Range(0, armorList.Count - 1);
+                    armor_random = UnityEngine.Random.Range(0, armorList.Count);
                 }
-                UserdataController.SetHandbookNum(armorList[armor_random].name,1);
+                UserdataController.AddHandbookNum(armorList[armor_random].tag,1);
                 buy_armorchip = true;
                 break;
             case MysteryShopItemTags.WeaponHandbook:
-                weapon_random = UnityEngine.Random.Range(0, weaponList.Count - 1);
+                weapon_random = UnityEngine.Random.Range(0, weaponList.Count);
                 while(weaponList[weapon_random].name == "Sword2")
                 {
-                    weapon_random = UnityEngine.Random.Range(0, weaponList.Count - 1);
+                    weapon_random = UnityEngine.Random.Range(0, weaponList.Count);
                 }
-                UserdataController.SetHandbookNum(weaponList[weapon_random].name, 1);
+                UserdataController.AddHandbookNum(weaponList[weapon_random].tag, 1);
                 buy_weaponchip = true;
                 break;
             default:

@@ -76,7 +76,7 @@ public class UIQuickPurchaseManager : MonoBehaviour
 	public void PopMasterQuickPurchaseNode(string itemTag)
 	{
 		curTag = itemTag;
-		tipTextMaster.text = "You can upgrade the armor from level 2 to level 3 after " + iapTagNameDic[curTag] + " enabled.";
+		tipTextMaster.text = "You can upgrade the " + (curTag == "Rune-WeaponMaster" ? "weapon" : "armor") + " from level 2 to level 3 after " + iapTagNameDic[curTag] + " enabled.";
 		quickPuchaseMasterNode.SetActive(true);
 		logoImageMaster.sprite = Resources.Load("Images/ShopGear/" + iapTagNameDic[curTag], typeof(Sprite)) as Sprite;
 		nameTextMaster.text = iapTagNameDic[curTag];

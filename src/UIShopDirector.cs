@@ -436,7 +436,7 @@ public class UIShopDirector : MonoBehaviour
                 }
             case "com.cnrjb2.skinmasterrune":
                 {
-                    UserdataController.EnableShopItem(curGearData.warehouseTag);
+                    UserdataController.EnableShopItem("Rune-SkinMaster");
                     UserdataController.SetSkinMasterEnableStaus(true);
                     if (UISkinManagerInStore.mInstance.skinMasterQuickPurchaseNode.activeSelf)
                     {

@@ -13,6 +13,7 @@ public static class SkinEditorScene
         cm.pRenderer = UIHome.PreviewCharacter(root.transform);
         cm.iRenderer = UIHome.ItemRenderer(root.transform);
         Host.Obj("Camera", root.transform, typeof(Camera));
+        root.AddComponent<AdMobAdsController>();
         var editing = SkinManager.mInstance != null ? SkinManager.mInstance.curEditSkinEntity : null;
         Host.Label("Text(SkinName)", root.transform, editing != null ? editing.name : "");
         Host.Btn("Button(Back)", root.transform, () => ToolClass.LoadLevel("UIHome"));

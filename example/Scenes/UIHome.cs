@@ -143,6 +143,10 @@ public static class UIHome
         Host.Label("Text(Intro)", hd.tips_newPlayerPackObj.transform, "New player pack");
         hd.tips_newPlayerPackBtn = Host.Btn("Button(Get)", hd.tips_newPlayerPackObj.transform);
         hd.everyplayControllerPrefab = Host.Prefab("EveryplayController", typeof(EveryplayController));
+        Host.Obj("UnityADSDirector", tips.transform, typeof(UnityADSDirector));
+        var ads = Host.Obj("UIUnityAdsInHome", menu.transform, typeof(UIUnityAdsInHome)).GetComponent<UIUnityAdsInHome>();
+        ads.adsBtn = B("Button(FreeCoin)", ads.transform, ads.AdsBtnPressed).gameObject;
+        Host.Label("Text", ads.adsBtn.transform, "Free coin");
 
         BuildShop(hd, shop, skinCamera);
         BuildMystery(mystery);
