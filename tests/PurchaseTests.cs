@@ -14,8 +14,7 @@ public class PurchaseTests
         // JBGPPaymentManager.init adds its static handlers on every home entry; a fresh process starts without them.
         AndroidInAppPurchaseManager.ActionProductPurchased = AndroidInAppPurchaseManager.ActionProductConsumed = null;
         AndroidInAppPurchaseManager.ActionBillingSetupFinished = AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = null;
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
+        TestGame.Start("UILoadingScene");
         UserdataController.SetFirstPlay(false);
         UserdataController.SetFirstUseVersion();
         UserdataController.SetCurSkinName("Skin_1");
