@@ -146,7 +146,7 @@ public class UIPropsBarDirector : MonoBehaviour
                     else
                     {
                         UserdataController.AddItemNum(propBarDataArray[curSelectIndex].tag, propBarDataArray[curSelectIndex].num);
-                        propBarDataArray[curSelectIndex] = data;
+                        propBarDataArray[curSelectIndex] = new ItemData { tag = data.tag, name = data.name, num = data.num, needBg = data.needBg, intro = data.intro };
                     }
                 }
                 else
@@ -156,7 +156,7 @@ public class UIPropsBarDirector : MonoBehaviour
             }
             else
             {
-                propBarDataArray[curSelectIndex] = data;
+                propBarDataArray[curSelectIndex] = new ItemData { tag = data.tag, name = data.name, num = data.num, needBg = data.needBg, intro = data.intro };
             }
         }
         RefreshPropBarUI();
