@@ -444,7 +444,7 @@ public class GameDataKit : MonoBehaviour
 		result.inited = true;
 		result.hp = playerAttributes.hp;
 		result.hunger = basePlayerAttributesData.hunger;
-		result.damage = basePlayerAttributesData.damage;
+		result.damage = playerAttributes.damage;
 		result.defense = basePlayerAttributesData.defense;
 		result.distance = playerAttributes.distance;
 		result.speed = basePlayerAttributesData.speed;
