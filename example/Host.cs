@@ -144,7 +144,7 @@ public static class Host
             if (cmd != "wait") Frames(Step);
             return result;
         }
-        catch (Exception e) { return cmd + ": error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).ToString().Split('\n')[0].Trim(); }
+        catch (Exception e) { return cmd + ": error: " + e.GetBaseException().ToString().Split('\n')[0].Trim(); }
     }
 
     static string Run(string cmd, List<string> w, string rest)
@@ -193,6 +193,12 @@ public static class Host
                     go.transform.rotation = Quaternion.Euler(0, F(w[2]), 0);
                     return "turned " + w[1] + " to " + w[2];
                 }
+            case "touch":
+                Input.SetTouches(w.Count < 3 ? new Touch[0] : new[] { new Touch { position = new Vector2(F(w[1]), F(w[2])), phase = w.Count > 3 ? (TouchPhase)Enum.Parse(typeof(TouchPhase), w[3], true) : TouchPhase.Began } });
+                return w.Count < 3 ? "touch lifted" : "touch at " + w[1] + " " + w[2];
+            case "button":
+                Input.SetButton(w[1], w.Count < 3 || w[2] == "on");
+                return "button " + w[1] + " " + (w.Count < 3 || w[2] == "on" ? "down" : "up");
             case "show": return Show();
             case "prefs": return "prefs " + rest + " = " + Pref(rest);
             case "urls": return "urls: " + string.Join(" | ", EngineHost.OpenedUrls);
@@ -231,10 +237,12 @@ public static class Host
     public static GameObject Find(string path)
     {
         var parts = path.Split('/');
-        if (parts.Length == 1) return GameObject.Find(path);
-        foreach (var t in Object.FindObjectsOfType<Transform>())
+        // "LocalPlayer": this client's own player (the other players' copies have the same name)
+        var me = parts[0] == "LocalPlayer" && JBRoomLogic.mInstance != null ? JBRoomLogic.mInstance.localPlayer : null;
+        if (parts.Length == 1) return me ?? GameObject.Find(path);
+        foreach (var t in me != null ? new[] { me.transform } : Object.FindObjectsOfType<Transform>())
         {
-            if (t.name != parts[0]) continue;
+            if (t.name != parts[0] && me == null) continue;
             var c = t;
             for (int i = 1; i < parts.Length && c != null; i++) c = Child(c, parts[i]);
             if (c != null) return c.gameObject;

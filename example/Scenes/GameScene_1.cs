@@ -32,6 +32,10 @@ public static class GameScene_1
         GameObject joy = M.Go("JoystickUI", null);
         M.Go("Joystick", joy.transform, typeof(Image));
         M.Go("Backgrounds", joy.transform, typeof(Image));
+        // The UI camera JoystickHide places the stick with (Camera.main).
+        Camera ui = M.Go("UICamera", joy.transform, new Vector3(0, 0, -10), typeof(Camera)).GetComponent<Camera>();
+        ui.tag = "MainCamera";
+        ui.orthographic = true;
         joy.SetActive(true);
 
         Light sun = M.Go("zhudengguang", null, typeof(Light)).GetComponent<Light>();
@@ -129,13 +133,19 @@ public static class GameScene_1
         sp.secretPassageComeBackRoomPos = new Transform[2];
         for (int i = 0; i < 2; i++) sp.secretPassageComeBackRoomPos[i] = M.Go("secretPassageComeBackRoomPos_" + (i + 1), w, new Vector3(20 + 6 * i, 1, 40)).transform;
         sp.npcDialogs = new GameObject[2];
-        for (int i = 0; i < 2; i++) M.Off(sp.npcDialogs[i] = M.Go("npcDialog_" + (i + 1), w));
-        sp.copControllerRoomNodes = new GameObject[Enum.GetValues(typeof(CopControllerRoom)).Length];
-        for (int i = 0; i < sp.copControllerRoomNodes.Length; i++) M.Off(sp.copControllerRoomNodes[i] = M.Go("copControllerRoomNode_" + (i + 1), w));
-        Host.Wire(sp);
+        for (int i = 0; i < 2; i++) M.Off(sp.npcDialogs[i] = M.Go("NPC" + (i + 1) + "Dialog", w));
+        string[] rooms = Enum.GetNames(typeof(CopControllerRoom));
+        sp.copControllerRoomNodes = new GameObject[rooms.Length];
+        for (int i = 0; i < rooms.Length; i++) M.Off(sp.copControllerRoomNodes[i] = M.Go(rooms[i] + "Node", w));
+        // The fixtures, named so that show lists them while they stand.
+        foreach (string f in new[] { "subwayEntranceObtacle", "wireMess", "planeDoor", "copOfficeDoor", "ladder", "ladder2", "sails", "rudder" })
+            typeof(SecretPassageDirector).GetField(f).SetValue(sp, M.Go(f + "Obj", sp.transform));
 
         M.Go("Water", w, typeof(MeshRenderer), typeof(ScrollUV));
         M.Go("Sea", w, typeof(MeshRenderer), typeof(ScrollWave));
+        M.Go("Ship", w, new Vector3(100, -1, -400), typeof(testween));
+        AtlasHelper atlas = M.Go("AtlasHelper", w, typeof(AtlasHelper)).GetComponent<AtlasHelper>();
+        atlas.sprites = Array.ConvertAll(new[] { "Spade", "Pliers", "Ladder", "Sails", "Rudder" }, n => Resources.Load<Sprite>("Images/Item/" + n));
         world.SetActive(true);
     }
 
@@ -369,7 +379,8 @@ public static class GameScene_1
             ((Component)typeof(UIBagSystem).GetField(f).GetValue(bag)).transform.SetParent(en);
         M.Btn("RecoverBtn", en, bag.RecoverBtnPressed);
         M.Btn("SmeltBtn", en, bag.OnSmeltBtnPressed);
-        CharacterManagerInBag cmb = M.Go("CharacterManagerInBag", en, typeof(CharacterManagerInBag)).GetComponent<CharacterManagerInBag>();
+        // The bag's character stands outside the (inactive) bag panel, so it wakes with the scene.
+        CharacterManagerInBag cmb = M.Go("CharacterManagerInBag", c, typeof(CharacterManagerInBag)).GetComponent<CharacterManagerInBag>();
         cmb.pRenderer = M.Go("Character", cmb.transform, typeof(REPlayerRenderer)).GetComponent<REPlayerRenderer>();
         cmb.iRenderer = M.Go("Weapon", cmb.pRenderer.transform, typeof(REItemRenderer)).GetComponent<REItemRenderer>();
         cmb.iRenderer.itemObj = cmb.iRenderer.transform;

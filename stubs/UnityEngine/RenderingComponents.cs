@@ -62,6 +62,8 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
 
         public static Camera main
         {
@@ -75,7 +77,7 @@ namespace UnityEngine
         // position: pixels from the lower left corner of the screen, z: distance in front of the camera.
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float h = (float)Math.Tan(fieldOfView * Math.PI / 360) * position.z;
+            float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Math.PI / 360) * position.z;
             float w = h * Screen.width / Screen.height;
             var local = new Vector3((position.x / Screen.width * 2 - 1) * w, (position.y / Screen.height * 2 - 1) * h, position.z);
             return transform.position + transform.TransformDirection(local);
