@@ -18,6 +18,8 @@ public static class NetworkPlayerPrefab
         root.AddComponent<CharacterMotorCS>();
         root.AddComponent<MobileFPSInputController>(); // finds the scene's joystick itself
         root.AddComponent<REPlayerRenderer>();
+        root.AddComponent<JBPlayerLogic>();
+        root.AddComponent<LadderPlayer>();
 
         // JBPlayerLogic.Awake finds "MainCamera"; the held item renders on the camera's "Weapon" child.
         GameObject cam = MatchRegistry.Go("MainCamera", root.transform, new Vector3(0, 0.8f, 0), typeof(Camera));
@@ -25,8 +27,6 @@ public static class NetworkPlayerPrefab
         weapon.itemObj = weapon.transform;
         MatchRegistry.Go("Model", root.transform, typeof(Animator), typeof(SkinnedMeshRenderer), typeof(NetWorkAnimationEvent));
 
-        root.AddComponent<JBPlayerLogic>();
-        root.AddComponent<LadderPlayer>();
         MatchRegistry.Link(character, true);
         foreach (Component c in root.GetComponents<Component>())
             if (c.GetType().Assembly == typeof(JBRoomLogic).Assembly && c != character) MatchRegistry.Link(c, false);

@@ -1,5 +1,6 @@
 // Registers the lobby and match scene builders and the prefabs the match loads by name; small helpers they share.
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -115,7 +116,7 @@ public static class MatchRegistry
             if (!typeof(Component).IsAssignableFrom(t) || typeof(Transform).IsAssignableFrom(t)) continue;
             if (t.Assembly != typeof(JBRoomLogic).Assembly && Array.IndexOf(Engine, t) < 0) continue;
             if (fi.GetValue(c) is UnityEngine.Object o && o != null) continue;
-            Component v = c.GetComponentInChildren(t);
+            Component v = c.GetComponentsInChildren(t, true).FirstOrDefault();
             if (v == null && add && t.Assembly == typeof(JBRoomLogic).Assembly && !t.IsAbstract) v = c.gameObject.AddComponent(t);
             if (v != null) fi.SetValue(c, v);
         }
