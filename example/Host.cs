@@ -144,7 +144,11 @@ public static class Host
             if (cmd != "wait") Frames(Step);
             return result;
         }
-        catch (Exception e) { return cmd + ": error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).ToString().Split('\n')[0].Trim(); }
+        catch (Exception e)
+        {
+            while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+            return cmd + ": error: " + e.ToString().Split('\n')[0].Trim();
+        }
     }
 
     static string Run(string cmd, List<string> w, string rest)
@@ -231,6 +235,12 @@ public static class Host
     public static GameObject Find(string path)
     {
         var parts = path.Split('/');
+        if (parts[0] == "LocalPlayer") // the match's own player (every client's players share one name)
+        {
+            var me = JBRoomLogic.mInstance != null ? JBRoomLogic.mInstance.localPlayer : null;
+            for (int i = 1; i < parts.Length && me != null; i++) me = Child(me.transform, parts[i])?.gameObject;
+            return me;
+        }
         if (parts.Length == 1) return GameObject.Find(path);
         foreach (var t in Object.FindObjectsOfType<Transform>())
         {
@@ -326,6 +336,7 @@ public static class Host
         if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) texts.Add(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
         var image = t.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null) texts.Add(path + ": [" + image.sprite.name + "]");
+        if (image != null && image.enabled && image.fillAmount < 1f) texts.Add(path + ": fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         for (int i = 0; i < t.childCount; i++)
         {
             var c = t.GetChild(i);

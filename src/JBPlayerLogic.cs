@@ -700,6 +700,8 @@ public class JBPlayerLogic : MonoBehaviour
             networkCharacter.playerAttributes.speed += sprintDeltaValue;
         if (isRageActive)
             networkCharacter.playerAttributes.damage += rageDeltaValue;
+        if (isRageActive)
+            networkCharacter.playerAttributes.speed += rageSprintDeltaValue;
     }
 
     private void HungerValueAdd(int deltaValue)

@@ -420,7 +420,7 @@ public class NetWorkAIControl : MonoBehaviour {
                     Collider[] colliders = Physics.OverlapSphere(transform.position, Attack_radius * 0.6f);
                     foreach (Collider col in colliders)
                     {
-                        if (col.name.Contains("NetWorkPlayer"))
+                        if (col.name.Contains("NetworkPlayer"))
                         {
                             mAISeeker.target = col.gameObject;
                             StateChange(AIState.Rush);

@@ -369,7 +369,8 @@ public static class GameScene_1
             ((Component)typeof(UIBagSystem).GetField(f).GetValue(bag)).transform.SetParent(en);
         M.Btn("RecoverBtn", en, bag.RecoverBtnPressed);
         M.Btn("SmeltBtn", en, bag.OnSmeltBtnPressed);
-        CharacterManagerInBag cmb = M.Go("CharacterManagerInBag", en, typeof(CharacterManagerInBag)).GetComponent<CharacterManagerInBag>();
+        // The bag's 3D character lives outside the (inactive) bag panel, so it wakes with the scene.
+        CharacterManagerInBag cmb = M.Go("CharacterManagerInBag", bag.transform, typeof(CharacterManagerInBag)).GetComponent<CharacterManagerInBag>();
         cmb.pRenderer = M.Go("Character", cmb.transform, typeof(REPlayerRenderer)).GetComponent<REPlayerRenderer>();
         cmb.iRenderer = M.Go("Weapon", cmb.pRenderer.transform, typeof(REItemRenderer)).GetComponent<REItemRenderer>();
         cmb.iRenderer.itemObj = cmb.iRenderer.transform;
