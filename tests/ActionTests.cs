@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using ObveVo;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ActionTests
+{
+    // Frames (with a little real time for the network) until the condition holds.
+    static void Until(Func<bool> done, float seconds = 20)
+    {
+        var sw = Stopwatch.StartNew();
+        while (!done() && sw.Elapsed.TotalSeconds < seconds) { Host.Frames(Host.Step); Thread.Sleep(2); }
+        Assert.True(done());
+    }
+
+    static RENetworkCharacter Me => JBRoomLogic.mInstance.localCharacter;
+    static UIPropsBarDirector Bar => UIPropsBarDirector.mInstance;
+
+    // This process creates the room, as its master, and starts the round; then it plays the given team.
+    static void Round(string room, PunTeams.Team team, int players = 1)
+    {
+        TestGame.Start("UINewLobby");
+        Until(() => PhotonNetwork.connected);
+        TestGame.Run("type Canvas/RoomNameInput " + room, "click Canvas/CreateRoomBtn");
+        Until(() => Application.loadedLevelName == "GameScene_1" && JBRoomLogic.mInstance != null && Me != null && JBLocalGlobalInfo.mInstance.networkPlayerList.Count == players, 40);
+        if (players > 1) TestGame.Run("call UIGameManager.StartBtnPressed"); // dealing roles needs two players at least
+        else JBNetworkGlobalInfo.mInstance.StartToPlay();
+        Host.Frames(0.5f);
+        if (Me.playerAttributes.team != team) Me.playerLogic.OnAllocatePlayerRole(null, new NetworkPlayerAttributes { team = team });
+    }
+
+    static string[] Join(string room, params string[] then) =>
+        new[] { "wait 3", "type Canvas(First)/InputField(Name) Bob", "click Canvas(First)/Button(Create)", "click Canvas(MainMenu)/Button(MultiPlayer)",
+            "wait 3", "type Canvas/RoomNameInput " + room, "click Canvas/JoinRoomBtn" }.Concat(then).ToArray();
+
+    // Stands 1.5 m before the point (camera at its height), looking along +z, and attacks once as the attack button would.
+    static void Hit(Vector3 at, REPlayerState state = REPlayerState.IdleAttack)
+    {
+        TestGame.Run(FormattableString.Invariant($"move LocalPlayer {at.x} {at.y - 0.8f} {at.z - 1.5f}"), "turn LocalPlayer 0",
+            "call LocalPlayer:RENetworkCharacter.UpdatePlayerState " + state);
+        Host.Frames(0.3f); // the button held a moment: one check at once, the next after 0.4 s
+        TestGame.Run("call LocalPlayer:RENetworkCharacter.UpdatePlayerState Idle");
+    }
+
+    // An item put from the bag into an empty, selected prop-bar slot: held.
+    static int Hold(string tag, int num = 1)
+    {
+        int i = Array.FindIndex(Bar.propBarDataArray, d => d == null);
+        TestGame.Run("toggle Canvas/UIPropsBarDirector/PropItem_" + (i + 1) + " on");
+        Bar.UpdatePropBarByEquipBagItem(new ItemData { tag = tag, name = tag, num = num });
+        Assert.Equal(tag, Me.playerAttributes.weapon);
+        return i;
+    }
+
+    [Fact]
+    public void HitAnotherPlayerDamagesItOnItsOwnersClient()
+    {
+        using var server = TestGame.StartServer();
+        var bob = TestGame.StartPlayer(Join("hit", "wait 12", "move LocalPlayer 0 1 1.5", "wait 4", "show"));
+        try
+        {
+            Round("hit", PunTeams.Team.spy, 2);
+            Until(() => Object.FindObjectsOfType<RENetworkCharacter>().Any(c => c != Me && (c.transform.position - new Vector3(0, 1, 1.5f)).magnitude < 0.1f));
+            Hit(new Vector3(0, 1.8f, 1.5f));
+            string output = bob.StandardOutput.ReadToEnd();
+            Assert.Contains("bloodValueImage: fill 0.", output); // the spy's 12 less the cop's 20 % defense, or a robber's 0 %, of 100 hp
+        }
+        finally { bob.Kill(true); }
+    }
+
+    [Fact]
+    public void OpenAChestTakeAnItemAndCloseIt()
+    {
+        using var server = TestGame.StartServer();
+        Round("chest", PunTeams.Team.robber);
+        var data = JBNetworkGlobalInfo.mInstance.chestData;
+        var chest = Object.FindObjectsOfType<ChestPrefab>().First();
+        int index = data.chestViewIdList.IndexOf(chest.photonView.viewID);
+        int before = GameDataKit.GetChestItemInfoListByIndex(data, index).Count;
+        Hit(chest.transform.position);
+        Assert.True(data.chestStatusList[index]);
+        Assert.True(UIChestManager.mInstance.chestNode.activeSelf);
+        var first = UIChestManager.mInstance.chestGrid.GetComponentsInChildren<ItemPrefab>().First();
+        string name = first.itemData.name;
+        UIChestManager.mInstance.ItemBtnPressed(first.gameObject);
+        Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == name + " + " + first.itemData.num || t.text.StartsWith(name + " + "));
+        TestGame.Run("click Canvas/UIChestManager/chestNode/CloseChestBtn");
+        Host.Frames(0.2f);
+        Assert.False(data.chestStatusList[index]);
+        Assert.Equal(before - 1, GameDataKit.GetChestItemInfoListByIndex(data, index).Count);
+
+        Me.playerAttributes.team = PunTeams.Team.cop; // a cop's hit does nothing
+        Hit(chest.transform.position);
+        Assert.False(data.chestStatusList[index]);
+    }
+
+    [Fact]
+    public void DoorHandleIsFittedWithAHeldHandle()
+    {
+        using var server = TestGame.StartServer();
+        Round("door", PunTeams.Team.robber);
+        var handle = Host.Find("World/Doors/HandleIn_3").GetComponent<HandleItemManager>();
+        Hit(handle.transform.position); // no handle held: nothing
+        Assert.False(handle.handleActive);
+        int slot = Hold("Handle", 2);
+        Hit(handle.transform.position);
+        Assert.True(handle.handleActive);
+        Assert.Equal(1, Bar.propBarDataArray[slot].num);
+    }
+
+    [Fact]
+    public void DiscardedItemLiesInTheWorldAndIsPickedUpByWalkingIntoIt()
+    {
+        using var server = TestGame.StartServer();
+        Round("drop", PunTeams.Team.robber);
+        TestGame.Run("move LocalPlayer " + FormattableString.Invariant($"{GameDataKit.bornPos[0].x} {GameDataKit.bornPos[0].y} {GameDataKit.bornPos[0].z}"));
+        int slot = Hold("Bread", 3);
+        Bar.PropBarItemPointUp(Bar.propItemObj[slot].GetComponent<UIPropBarItem>()); // dragged off the bar and released
+        TestGame.Run("click Canvas/UIPropsBarDirector/discardTipNode/DiscardBtn");
+        Until(() => Object.FindObjectsOfType<DropPropPrefab>().Any(d => d.itemInfo.tag == "Bread"));
+        var drop = Object.FindObjectsOfType<DropPropPrefab>().First();
+        Assert.Null(Bar.propBarDataArray[slot]);
+        TestGame.Run("move LocalPlayer 0 1 500");
+        Host.Frames(3);
+        var p = drop.transform.position;
+        TestGame.Run(FormattableString.Invariant($"move LocalPlayer {p.x} {p.y} {p.z}"));
+        Until(() => drop == null, 5);
+        Assert.Equal(3, UserdataController.GetBagItemNum("Bread")); // no Bread slot left on the bar: into the bag
+    }
+}
