@@ -132,4 +132,27 @@ public class ActionTests
         Until(() => drop == null, 5);
         Assert.Equal(3, UserdataController.GetBagItemNum("Bread")); // no Bread slot left on the bar: into the bag
     }
+
+    [Fact]
+    public void HungerScalesDamageAndSpeedAndPotionsWearOff()
+    {
+        using var server = TestGame.StartServer();
+        Round("potion", PunTeams.Team.robber);
+        var logic = Me.playerLogic;
+        var a = Me.playerAttributes;
+        int dmg = logic.initialDamage, spd = logic.initialSpeed, def = a.defense;
+        logic.HungerValueReduce(40); // hunger 60 %: damage and speed lose half of the missing 40 %
+        Assert.Equal(((int)(dmg * 0.8f), (int)(spd * 0.8f)), (Me.playerAttributes.damage, Me.playerAttributes.speed));
+        logic.UsingRagePotion();
+        logic.UsingSprintPotion();
+        logic.AttributesAddition(); // as eating would: rage keeps its +20 speed
+        Assert.Equal(((int)(dmg * 0.8f) + 30, (int)(spd * 0.8f) + 50, def + 20), (Me.playerAttributes.damage, Me.playerAttributes.speed, Me.playerAttributes.defense));
+        Func<int, int> hungry = v => (int)(v - v * (1 - logic.hungerFactor) * 0.5f); // hunger keeps falling meanwhile
+        Host.Frames(61);
+        Assert.False(logic.isSprintActive);
+        Assert.Equal(hungry(spd) + 20, Me.playerAttributes.speed);
+        Assert.True(logic.isRageActive);
+        Host.Frames(60);
+        Assert.Equal((hungry(dmg), hungry(spd), Math.Max(def, 10)), (Me.playerAttributes.damage, Me.playerAttributes.speed, Me.playerAttributes.defense)); // defense floor 10
+    }
 }
