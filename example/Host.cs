@@ -343,6 +343,7 @@ public static class Host
         if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) texts.Add(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
         var image = t.GetComponent<Image>();
         if (image != null && image.enabled && image.sprite != null) texts.Add(path + ": [" + image.sprite.name + "]");
+        if (image != null && image.enabled && image.fillAmount < 1f) texts.Add(path + ": fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
         for (int i = 0; i < t.childCount; i++)
         {
             var c = t.GetChild(i);
