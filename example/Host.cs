@@ -24,6 +24,8 @@ public static class Host
         Scenes["UILoadingScene"] = UILoadingScene.Build;
         Scenes["UIHome"] = UIHome.Build;
         Scenes["SkinEditorScene"] = SkinEditorScene.Build;
+        // The developers' ad test screen: no scene of the game leads to it; start it with `dotnet run --project example UnityADSDemo`.
+        Scenes["UnityADSDemo"] = () => Obj("UnityADSDemo", null, typeof(UnityADSDirector), typeof(UnityADSDemo)).SetActive(true);
         MatchRegistry.RegisterMatch();
         EngineHost.SceneBuilder = name =>
         {
@@ -199,6 +201,9 @@ public static class Host
             case "button":
                 Input.SetButton(w[1], w.Count < 3 || w[2] == "on");
                 return "button " + w[1] + " " + (w.Count < 3 || w[2] == "on" ? "down" : "up");
+            case "gui":
+                GUI.pressed = rest;
+                return "gui " + rest + " pressed";
             case "show": return Show();
             case "prefs": return "prefs " + rest + " = " + Pref(rest);
             case "urls": return "urls: " + string.Join(" | ", EngineHost.OpenedUrls);
@@ -330,7 +335,8 @@ public static class Host
         var texts = new List<string>();
         foreach (var r in roots) Walk(r, r.name, panels, on, texts);
         return "scene " + Application.loadedLevelName + "\n  open: " + string.Join(", ", panels)
-            + "\n  on: " + string.Join(", ", on) + string.Concat(texts.Select(x => "\n  " + x));
+            + "\n  on: " + string.Join(", ", on) + (GUI.shown.Count > 0 ? "\n  gui: " + string.Join(", ", GUI.shown) : "")
+            + string.Concat(texts.Select(x => "\n  " + x));
     }
 
     static void Walk(Transform t, string path, List<string> panels, List<string> on, List<string> texts)

@@ -17,7 +17,7 @@ public static class Program
         Host.RealTime = true;
         Host.Register();
         UserdataController.SetSceneNameToGo("UIHome"); // a launch leads home, whichever scene the last run went to
-        Host.Start("UILoadingScene");
+        Host.Start(args.Length > 0 ? args[0] : "UILoadingScene");
         while (!lines.IsCompleted)
         {
             if (lines.TryTake(out var line))

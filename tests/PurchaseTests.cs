@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -338,5 +339,15 @@ public class PurchaseTests
             Host.Frames(0.1f);
         }
         Assert.Equal(shown + 1, GoogleMobileAd.InterstitialsShown);
+    }
+
+    [Fact]
+    public void TheAdTestScreenShowsItsButtonsAndPlaysAnAd()
+    {
+        TestGame.Start("UnityADSDemo");
+        Assert.Contains("gui: IsADSReady, Show ads", TestGame.Run("show"));
+        var played = Advertisement.isShowing;
+        TestGame.Run("gui Show ads");
+        Assert.True(Advertisement.isShowing && !played);
     }
 }

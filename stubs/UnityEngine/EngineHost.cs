@@ -88,6 +88,9 @@ namespace UnityEngine
                 CallMethod(i.owner, i.method);
             }
             Each("LateUpdate", true);
+            GUI.shown.Clear();
+            Each("OnGUI", true);
+            GUI.pressed = null;
             foreach (var d in destroyQueue.ToArray())
                 if (d.Value <= now) { destroyQueue.Remove(d); Object.DestroyImmediate(d.Key); }
             if (PendingScene != null) LoadScene(PendingScene);

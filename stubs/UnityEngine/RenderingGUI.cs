@@ -1,4 +1,7 @@
-// Stand-in for Unity's immediate-mode and legacy GUI: GUI, GUIElement, GUIText, TextAlignment, TextAnchor. Nothing is drawn.
+// Stand-in for Unity's immediate-mode and legacy GUI: GUI, GUIElement, GUIText, TextAlignment, TextAnchor. Nothing is drawn:
+// OnGUI runs once a frame, GUI.Button lists its label and answers true in the frame after the host pressed that label.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum TextAlignment { Left, Center, Right }
@@ -7,8 +10,14 @@ namespace UnityEngine
 
     public static class GUI
     {
-        // No immediate-mode GUI is drawn here, so no such button is ever clicked.
-        public static bool Button(Rect position, string text) { return false; }
+        public static readonly List<string> shown = new List<string>();
+        public static string pressed;
+
+        public static bool Button(Rect position, string text)
+        {
+            shown.Add(text);
+            return pressed == text;
+        }
     }
 
     public class GUIElement : Behaviour { }
