@@ -914,13 +914,13 @@ public class JBPlayerLogic : MonoBehaviour
         {
             switch (other.name)
             {
-                case "library":
+                case "task_library":
                     isInLibrary = false;
                     break;
-                case "restaurant":
+                case "task_restaurant":
                     isInRestaurant = false;
                     break;
-                case "bathroom":
+                case "task_bathroom":
                     isInBathroom = false;
                     break;
                 default:

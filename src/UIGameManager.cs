@@ -700,7 +700,7 @@ public class UIGameManager : MonoBehaviour
             UIGameManager.mInstance.generalTipBtn.onClick.AddListener(
                 delegate ()
                 {
-                    UIBagSystem.mInstance.CopCardUseBtnPressed();
+                    UIBagSystem.mInstance.SpyCardUseBtnPressed();
                 });
         }
         else

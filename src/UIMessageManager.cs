@@ -89,7 +89,7 @@ public class UIMessageManager : MonoBehaviour
             {
                 systemMsgList.RemoveAt(i);
                 systemMsgLiveTimeList.RemoveAt(i);
-                i = 0;
+                i = -1;
             }
         }
 
@@ -143,7 +143,7 @@ public class UIMessageManager : MonoBehaviour
             {
                 chatMsgList.RemoveAt(i);
                 chatMsgLiveTimeList.RemoveAt(i);
-                i = 0;
+                i = -1;
             }
         }
 

@@ -64,7 +64,7 @@ public static class TestGame
         Environment.SetEnvironmentVariable("PHOTON_SERVER", address);
         var server = Launch(Path.Combine(Root, "stubs", "PhotonServer", "bin", Config, "net10.0", "PhotonServer.dll"), address, null);
         server.StandardOutput.ReadLine();
-        server.BeginOutputReadLine();
+        System.Threading.Tasks.Task.Run(() => server.StandardOutput.ReadToEnd());
         return server;
     }
 

@@ -186,7 +186,7 @@ public static class GameScene_1
         BuildPause(c);
         BuildChat(c);
         BuildMessages(c);
-        Host.Wire(M.Go("UITaskManager", c, typeof(UITaskManager)).GetComponent<UITaskManager>());
+        M.Off(Host.Wire(M.Go("UITaskManager", c, typeof(UITaskManager)).GetComponent<UITaskManager>()).taskContentText.gameObject);
         BuildVote(c);
         BuildChest(c);
         BuildPropBar(c, gm);
@@ -369,7 +369,7 @@ public static class GameScene_1
             ((Component)typeof(UIBagSystem).GetField(f).GetValue(bag)).transform.SetParent(en);
         M.Btn("RecoverBtn", en, bag.RecoverBtnPressed);
         M.Btn("SmeltBtn", en, bag.OnSmeltBtnPressed);
-        CharacterManagerInBag cmb = M.Go("CharacterManagerInBag", en, typeof(CharacterManagerInBag)).GetComponent<CharacterManagerInBag>();
+        CharacterManagerInBag cmb = M.Go("CharacterManagerInBag", c, typeof(CharacterManagerInBag)).GetComponent<CharacterManagerInBag>();
         cmb.pRenderer = M.Go("Character", cmb.transform, typeof(REPlayerRenderer)).GetComponent<REPlayerRenderer>();
         cmb.iRenderer = M.Go("Weapon", cmb.pRenderer.transform, typeof(REItemRenderer)).GetComponent<REItemRenderer>();
         cmb.iRenderer.itemObj = cmb.iRenderer.transform;
