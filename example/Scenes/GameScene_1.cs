@@ -196,7 +196,7 @@ public static class GameScene_1
         BuildPause(c);
         BuildChat(c);
         BuildMessages(c);
-        Host.Wire(M.Go("UITaskManager", c, typeof(UITaskManager)).GetComponent<UITaskManager>());
+        M.Off(Host.Wire(M.Go("UITaskManager", c, typeof(UITaskManager)).GetComponent<UITaskManager>()).taskContentText.gameObject);
         BuildVote(c);
         BuildChest(c);
         BuildPropBar(c, gm);
