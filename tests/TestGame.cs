@@ -30,13 +30,13 @@ public static class TestGame
         Host.Start(scene);
     }
 
-    // Frames, with real time for the network to answer, until done (false after 15 s of real time).
-    public static bool Until(Func<bool> done)
+    // Frames, with real time for the network to answer, until done (false after the given seconds of real time).
+    public static bool Until(Func<bool> done, double seconds = 15)
     {
         var clock = Stopwatch.StartNew();
         while (!done())
         {
-            if (clock.Elapsed.TotalSeconds > 15) return false;
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
             Host.Frames(Host.Step);
             System.Threading.Thread.Sleep(5);
         }

@@ -11,9 +11,9 @@ public class WorldTests
     static GameObject Enter(PunTeams.Team team)
     {
         TestGame.Start("UINewLobby");
-        for (int i = 0; i < 100 && !PhotonNetwork.connected; i++) Host.Frames(0.1f);
+        TestGame.Until(() => PhotonNetwork.connected);
         TestGame.Run("type Canvas/RoomNameInput w" + Guid.NewGuid().ToString("N").Substring(0, 6), "click Canvas/CreateRoomBtn");
-        for (int i = 0; i < 100 && Application.loadedLevelName != "GameScene_1"; i++) Host.Frames(0.1f);
+        TestGame.Until(() => Application.loadedLevelName == "GameScene_1");
         Host.Frames(0.5f);
         Assert.Equal("GameScene_1", Application.loadedLevelName);
         GameObject me = JBRoomLogic.mInstance.localPlayer;
@@ -188,7 +188,7 @@ public class WorldTests
             Host.Frames(1);
             foreach (string gone in new[] { "subwayEntranceObtacleObj", "wireMessObj", "planeDoorObj", "ladder2Obj" }) Assert.False(Shown(gone));
             foreach (string fitted in new[] { "ladderObj", "sailsObj", "rudderObj" }) Assert.True(Shown(fitted));
-            for (int i = 0; i < 400 && !other.HasExited; i++) Host.Frames(0.05f);
+            TestGame.Until(() => other.HasExited, 60);
             string shown = other.StandardOutput.ReadToEnd();
             Assert.Contains("copOfficeDoorObj", shown);
             foreach (string gone in new[] { "subwayEntranceObtacleObj", "wireMessObj", "planeDoorObj", "ladder2Obj" }) Assert.DoesNotContain(gone + ",", shown);
