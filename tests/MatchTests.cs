@@ -73,18 +73,18 @@ public class MatchTests
     public void StartDealsOneCopOneSpyAndRobbersCardVolunteersFirst()
     {
         string[] names = { "Bob", "Cat", "Dan", "Eve" };
-        var players = names.Select(n => (Func<Process>)(() => Player(n, false, 4, "wait 12", "show"))).ToList();
+        var players = names.Select(n => (Func<Process>)(() => Player(n, false, 4, "wait 60"))).ToList();
         Run(() =>
         {
             EnterMatch("Alice");
             UserdataController.AddWarehouseItemNum("Cop Card", 1);
             TestGame.Run("click Canvas/UIGameManager/copSpyCardTipButtonNode/CopTipBtn", "click Canvas/UIGameManager/generalTipNode/generalTipBtn");
             Assert.True(Me.useCopCard);
-            Assert.True(Until(() => Gm.startBtn.gameObject.activeSelf, 40));
+            Assert.True(Until(() => Gm.startBtn.gameObject.activeSelf && Others.All(o => o.playerAttributes.name != ""), 40));
             TestGame.Run("click Canvas/UIGameManager/startBtn");
             Assert.True(Until(() => Others.Count(o => o.playerAttributes.team == PunTeams.Team.spy) == 1 && Others.Count(o => o.playerAttributes.team == PunTeams.Team.robber) == 3));
             Assert.Equal(PunTeams.Team.cop, Me.playerAttributes.team);
-            Assert.Matches("^You are the cop this round. And (Bob|Cat|Dan|Eve) is the spy.", Gm.tipText.text);
+            Assert.Matches("^Cop Card activate successfully!\nYou are the cop this round. And (Bob|Cat|Dan|Eve) is the spy.", Gm.tipText.text);
             Assert.True(Net.isPlaying);
             Assert.Equal(GameDataKit.copBornPos, Me.transform.position);
 

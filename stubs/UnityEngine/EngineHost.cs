@@ -71,9 +71,14 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             now += Time.deltaTime;
             Time.frameCount++;
+            // Objects made by a Start get their Start in the same frame, before any Update (network messages included).
+            for (bool any = true; any; )
+            {
+                any = false;
+                foreach (MonoBehaviour mb in Behaviours())
+                    if (!mb.started && mb.Live && mb.isEnabled) { mb.started = any = true; CallMethod(mb, "Start"); }
+            }
             BeforeUpdate?.Invoke();
-            foreach (MonoBehaviour mb in Behaviours())
-                if (!mb.started && mb.Live && mb.isEnabled) { mb.started = true; CallMethod(mb, "Start"); }
             Each("FixedUpdate", true);
             Physics.Simulate(Time.deltaTime);
             Each("Update", true);
