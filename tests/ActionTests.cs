@@ -22,10 +22,11 @@ public class ActionTests
     static UIPropsBarDirector Bar => UIPropsBarDirector.mInstance;
 
     // This process creates the room, as its master, and starts the round; then it plays the given team.
-    static void Round(string room, PunTeams.Team team, int players = 1)
+    static void Round(string room, PunTeams.Team team, int players = 1, Action owned = null)
     {
         TestGame.Start("UINewLobby");
         Until(() => PhotonNetwork.connected);
+        owned?.Invoke();
         TestGame.Run("type Canvas/RoomNameInput " + room, "click Canvas/CreateRoomBtn");
         Until(() => Application.loadedLevelName == "GameScene_1" && JBRoomLogic.mInstance != null && Me != null && JBLocalGlobalInfo.mInstance.networkPlayerList.Count == players, 40);
         if (players > 1) TestGame.Run("call UIGameManager.StartBtnPressed"); // dealing roles needs two players at least
@@ -39,13 +40,20 @@ public class ActionTests
             "wait 3", "type Canvas/RoomNameInput " + room, "click Canvas/JoinRoomBtn" }.Concat(then).ToArray();
 
     // Stands 1.5 m before the point (camera at its height), looking along +z, and attacks once as the attack button would.
-    static void Hit(Vector3 at, REPlayerState state = REPlayerState.IdleAttack)
+    static string[] Aim(Vector3 at, REPlayerState state = REPlayerState.IdleAttack) => new[] { FormattableString.Invariant($"move LocalPlayer {at.x} {at.y - 0.8f} {at.z - 1.5f}"),
+        "turn LocalPlayer 0", "call LocalPlayer:RENetworkCharacter.UpdatePlayerState " + state };
+    const string Idle = "call LocalPlayer:RENetworkCharacter.UpdatePlayerState Idle";
+
+    static void Hit(Vector3 at, REPlayerState state = REPlayerState.IdleAttack, float hold = 0.3f)
     {
-        TestGame.Run(FormattableString.Invariant($"move LocalPlayer {at.x} {at.y - 0.8f} {at.z - 1.5f}"), "turn LocalPlayer 0",
-            "call LocalPlayer:RENetworkCharacter.UpdatePlayerState " + state);
-        Host.Frames(0.3f); // the button held a moment: one check at once, the next after 0.4 s
-        TestGame.Run("call LocalPlayer:RENetworkCharacter.UpdatePlayerState Idle");
+        TestGame.Run(Aim(at, state));
+        Host.Frames(hold); // the button held a moment: one check at once, the next after 0.4 s
+        TestGame.Run(Idle);
     }
+
+    static void Home() => TestGame.Run(FormattableString.Invariant($"move LocalPlayer {GameDataKit.bornPos[0].x} {GameDataKit.bornPos[0].y} {GameDataKit.bornPos[0].z}"));
+    static Vector3 At(string path) => Host.Find(path).transform.position;
+    static string Tip => UIGameManager.mInstance.tipNode.activeSelf ? UIGameManager.mInstance.tipText.text : null;
 
     // An item put from the bag into an empty, selected prop-bar slot: held.
     static int Hold(string tag, int num = 1)
@@ -66,7 +74,11 @@ public class ActionTests
         {
             Round("hit", PunTeams.Team.spy, 2);
             Until(() => Object.FindObjectsOfType<RENetworkCharacter>().Any(c => c != Me && (c.transform.position - new Vector3(0, 1, 1.5f)).magnitude < 0.1f));
+            var task = UITaskManager.mInstance; // a spy task "hit a robber" (3) or "hit the cop" (4) under way
+            task.beingPerform = true;
+            JBNetworkGlobalInfo.mInstance.taskIndex = Object.FindObjectsOfType<RENetworkCharacter>().First(c => c != Me).playerAttributes.team == PunTeams.Team.cop ? 4 : 3;
             Hit(new Vector3(0, 1.8f, 1.5f));
+            Assert.StartsWith("Task finished!", Tip);
             string output = bob.StandardOutput.ReadToEnd();
             Assert.Contains("bloodValueImage: fill 0.", output); // the spy's 12 less the cop's 20 % defense, or a robber's 0 %, of 100 hp
         }
@@ -118,7 +130,7 @@ public class ActionTests
     {
         using var server = TestGame.StartServer();
         Round("drop", PunTeams.Team.robber);
-        TestGame.Run("move LocalPlayer " + FormattableString.Invariant($"{GameDataKit.bornPos[0].x} {GameDataKit.bornPos[0].y} {GameDataKit.bornPos[0].z}"));
+        Home();
         int slot = Hold("Bread", 3);
         Bar.PropBarItemPointUp(Bar.propItemObj[slot].GetComponent<UIPropBarItem>()); // dragged off the bar and released
         TestGame.Run("click Canvas/UIPropsBarDirector/discardTipNode/DiscardBtn");
@@ -154,5 +166,117 @@ public class ActionTests
         Assert.True(logic.isRageActive);
         Host.Frames(60);
         Assert.Equal((hungry(dmg), hungry(spd), Math.Max(def, 10)), (Me.playerAttributes.damage, Me.playerAttributes.speed, Me.playerAttributes.defense)); // defense floor 10
+    }
+
+    [Fact]
+    public void DoorsAndChestLidsAreTheSameForALateJoiner()
+    {
+        using var server = TestGame.StartServer();
+        Round("door2", PunTeams.Team.robber);
+        var handle = Host.Find("World/Doors/HandleIn_3").GetComponent<HandleItemManager>();
+        Hold("Handle");
+        Hit(handle.transform.position); // fits the handle
+        Hit(handle.transform.position); // opens the door
+        Assert.True(handle.doorOpen && Host.Find("World/Doors/HandleOut_3").GetComponent<HandleItemManager>().doorOpen);
+        Home(); // out of Bob's way
+        var chest = Object.FindObjectsOfType<ChestPrefab>().First();
+        var bob = TestGame.StartPlayer(Join("door2", new[] { "wait 6", "call World/Doors/HandleIn_3:HandleItemManager.doorOpen" }
+            .Concat(Aim(handle.transform.position)).Concat(new[] { "wait 0.2", Idle }).Concat(Aim(chest.transform.position)).Concat(new[] { "wait 0.2", Idle, "wait 1" }).ToArray()));
+        try
+        {
+            Until(() => !handle.doorOpen, 60); // Bob shut it
+            Until(() => chest.chestLid.GetComponent<Animator>().GetBool("open")); // and opened the chest
+            Assert.Contains("True", bob.StandardOutput.ReadToEnd());
+        }
+        finally { bob.Kill(true); }
+    }
+
+    [Fact]
+    public void AnimalsSpawnTakeHitsDieAndDropMeat()
+    {
+        using var server = TestGame.StartServer();
+        Round("ai", PunTeams.Team.robber);
+        Host.Frames(10.5f);
+        var ai = Object.FindObjectsOfType<NetWorkAIControl>().Single();
+        Assert.Matches("^(Chicken|Pig)", ai.name);
+        Me.transform.FindChild("MainCamera").localEulerAngles = new Vector3(45, 0, 0); // looking down at it
+        var blood = ai.GetComponent<NetWorkAIProperty>();
+        int full = blood.mBlood;
+        Hit(ai.transform.position + new Vector3(0, 1.3f, 0));
+        Assert.Equal(full - Me.playerAttributes.damage, blood.mBlood);
+        Me.playerAttributes.damage = 500;
+        Hit(ai.transform.position + new Vector3(0, 1.3f, 0));
+        Until(() => ai == null, 5);
+        Until(() => Object.FindObjectsOfType<DropPropPrefab>().Any(d => d.itemInfo.tag == "Meat"));
+        JBNetworkGlobalInfo.mInstance.dayOrNightPastTime = JBNetworkGlobalInfo.nightStartTime + 1; // wolves at night
+        Host.Frames(10);
+        var wolf = Object.FindObjectsOfType<NetWorkAIControl>().Single();
+        Assert.StartsWith("Wolf", wolf.name);
+        TestGame.Run(FormattableString.Invariant($"move LocalPlayer {wolf.transform.position.x} 1 {wolf.transform.position.z + 8}"));
+        Host.Frames(6);
+        Assert.True(Me.playerAttributes.hp < 100); // it rushed and bit
+    }
+
+    [Fact]
+    public void EatingThroughTheAnimationRaisesHungerAndUsesOne()
+    {
+        using var server = TestGame.StartServer();
+        Round("eat", PunTeams.Team.robber);
+        Me.playerLogic.HungerValueReduce(50);
+        int slot = Hold("Meat", 2);
+        TestGame.Run("call LocalPlayer:RENetworkCharacter.UpdatePlayerState Eat");
+        Host.Frames(1.1f);
+        TestGame.Run(Idle);
+        Assert.Equal(1, Bar.propBarDataArray[slot].num);
+        Assert.InRange(Me.playerLogic.hungerFactor, 0.65f, 0.7f);
+    }
+
+    [Fact]
+    public void RecoveryPotionFromTheWarehouseHealsAndIsRefusedWhileActive()
+    {
+        using var server = TestGame.StartServer();
+        Round("ware", PunTeams.Team.robber, 1, () => UserdataController.SetWarehouseItemNum("Recovery Potion", 2));
+        Func<string> use = () => { TestGame.Run("click Canvas/BagOpenBtn", "toggle Canvas/UIBagSystem/bagNode/Tabs/Toggle(Goods) on");
+            UIBagSystem.mInstance.warehouseGrid.GetComponentsInChildren<ItemPrefab>().First(c => c.itemData?.tag == "Recovery Potion").btn.onClick.Invoke(); return Tip; };
+        use();
+        TestGame.Run("click Canvas/UIGameManager/generalTipNode/generalTipBtn");
+        Assert.Equal(1, UserdataController.GetWarehouseItemNum("Recovery Potion"));
+        Assert.True(UIGameManager.mInstance.recoveryPotionCdImage.gameObject.activeSelf);
+        Me.playerAttributes.hp = 50;
+        Host.Frames(4.05f);
+        Assert.Equal(60, Me.playerAttributes.hp); // +5 every 2 s
+        Assert.Equal("The Recovery Potion is active! Please use later!", use());
+        Host.Frames(180);
+        Assert.False(Me.playerLogic.isRecoveryActive);
+    }
+
+    [Fact]
+    public void AnArrowActsOnWhatItTouches()
+    {
+        using var server = TestGame.StartServer();
+        Round("bow", PunTeams.Team.cop); // the cop's second slot holds a bow
+        TestGame.Run("toggle Canvas/UIPropsBarDirector/PropItem_2 on");
+        Hit(At("World/PassageBook") - new Vector3(0, 0, 5), REPlayerState.IdleAttack_Bow, 1f); // the arrow leaves as the bow animation ends
+        Assert.Equal(GameDataKit.passageBookContent, Tip);
+    }
+
+    [Fact]
+    public void PassageBookAndKeysForThePlaneAndOfficeDoors()
+    {
+        using var server = TestGame.StartServer();
+        Round("keys", PunTeams.Team.robber);
+        Hit(At("World/PassageBook"));
+        Assert.Equal(GameDataKit.passageBookContent, Tip);
+        Hit(At("World/PlaneDoor"));
+        Assert.Equal("You need find the helicopter key first!", Tip);
+        int slot = Hold("Helicopter Key");
+        Hit(At("World/PlaneDoor"));
+        Assert.True(JBNetworkGlobalInfo.mInstance.planeDoorOpen);
+        Assert.Null(Bar.propBarDataArray[slot]);
+        Hit(At("World/CopOfficeDoor"));
+        Assert.Equal("You need get a cop office key first!", Tip);
+        Hold("Office Key");
+        Hit(At("World/CopOfficeDoor"));
+        Assert.True(JBNetworkGlobalInfo.mInstance.copOfficeDoorOpen);
     }
 }

@@ -66,6 +66,10 @@ public static class GameScene_1
         GameObject floors = M.Go("Floors", w);
         for (int i = 0; i < spots.Count; i++)
             M.Box("Floor_" + i, floors.transform, spots[i] - new Vector3(0, 1.5f, 0), new Vector3(8, 1, 8), null, false);
+        // and under the row of cell doors, the row of fixtures and the animals' field, where a player stands to hit them.
+        M.Box("Floor_Doors", floors.transform, new Vector3(2 * Doors + 2, -0.8f, 30), new Vector3(4 * Doors + 8, 1, 8), null, false);
+        M.Box("Floor_Fixtures", floors.transform, new Vector3(-60, -1.3f, -76), new Vector3(8, 1, 84), null, false);
+        M.Box("Floor_Animals", floors.transform, new Vector3(250, -0.5f, 200), new Vector3(120, 1, 60), null, false);
 
         EnviromentState env = M.Go("EnviromentState", w, typeof(EnviromentState)).GetComponent<EnviromentState>();
         env.skyBox = Resources.Load("Materials/Skybox", typeof(Material)) as Material;

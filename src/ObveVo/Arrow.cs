@@ -3,8 +3,9 @@ using UnityEngine;
 namespace ObveVo
 {
     // A shot arrow (REItemRenderer.CreateShootingItem): it leaves the bow, flies where its shooter looks, as far
-    // as the shooter's weapon reaches, and tells the shooter's JBPlayerLogic what it touched. A mirror arrow,
-    // or one shot by another client's player, only flies.
+    // as the shooter's weapon reaches, and tells the shooter's JBPlayerLogic what it touched. What it touches lies on
+    // the shooter's line of sight (the bow's arrow is drawn off to the side of it). A mirror arrow, or one shot by
+    // another client's player, only flies.
     public class Arrow : MonoBehaviour
     {
         public bool isMirror;
@@ -13,6 +14,7 @@ namespace ObveVo
         private Transform shooterRoot;
         private JBPlayerLogic shooter;
         private Vector3 direction;
+        private Vector3 origin;
         private float range = 30f;
         private float flown;
 
@@ -21,6 +23,7 @@ namespace ObveVo
             shooterRoot = transform.root;
             Transform aim = shooterRoot.FindChild("MainCamera");
             direction = (aim != null ? aim : shooterRoot).forward;
+            origin = (aim != null ? aim : transform).position;
             RENetworkCharacter character = shooterRoot.GetComponent<RENetworkCharacter>();
             if (character != null)
             {
@@ -40,7 +43,7 @@ namespace ObveVo
         {
             float step = speed * Time.deltaTime;
             RaycastHit hit;
-            if (Physics.Raycast(transform.position, direction, out hit, step) && hit.collider.transform.root != shooterRoot)
+            if (Physics.Raycast(origin + direction * flown, direction, out hit, step) && hit.collider.transform.root != shooterRoot)
             {
                 if (shooter != null)
                 {

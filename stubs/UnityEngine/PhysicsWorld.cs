@@ -80,7 +80,7 @@ namespace UnityEngine
             float near = 0, far = float.PositiveInfinity;
             bool ok = Slab(lo.x, hi.x, o.x, d.x, ref near, ref far) && Slab(lo.y, hi.y, o.y, d.y, ref near, ref far) && Slab(lo.z, hi.z, o.z, d.z, ref near, ref far);
             t = near;
-            return ok && near <= far;
+            return ok && near <= far && far > 0; // a ray leaving a box from its face does not hit it
         }
 
         static bool Slab(float lo, float hi, float o, float d, ref float near, ref float far)
