@@ -71,6 +71,8 @@ public class RENetworkCharacter : Photon.MonoBehaviour
             {
                 Destroy(ladderPlayer);
             }
+            // The owner's custom skin, asked for once this copy is in the player list (refreshed every second).
+            Invoke("RequestSkin", 2f);
         }
     }
 
@@ -148,6 +150,14 @@ public class RENetworkCharacter : Photon.MonoBehaviour
         if (!wasAttacking && (state == REPlayerState.IdleAttack || state == REPlayerState.WalkAttack) && photonView.isMine)
         {
             NotificationCenter.GetInstance().PostNotification("AttackStartEvent", this, EventArgs.Empty);
+        }
+    }
+
+    private void RequestSkin()
+    {
+        if (JBRoomLogic.mInstance != null && JBRoomLogic.mInstance.localCharacter != null)
+        {
+            JBRoomLogic.mInstance.SendSkinRequest(photonView);
         }
     }
 

@@ -73,18 +73,19 @@ public class MatchTests
     public void StartDealsOneCopOneSpyAndRobbersCardVolunteersFirst()
     {
         string[] names = { "Bob", "Cat", "Dan", "Eve" };
-        var players = names.Select(n => (Func<Process>)(() => Player(n, false, 4, "wait 12", "show"))).ToList();
+        var players = names.Select(n => (Func<Process>)(() => Player(n, false, 4, "wait 20"))).ToList();
         Run(() =>
         {
             EnterMatch("Alice");
             UserdataController.AddWarehouseItemNum("Cop Card", 1);
             TestGame.Run("click Canvas/UIGameManager/copSpyCardTipButtonNode/CopTipBtn", "click Canvas/UIGameManager/generalTipNode/generalTipBtn");
             Assert.True(Me.useCopCard);
-            Assert.True(Until(() => Gm.startBtn.gameObject.activeSelf, 40));
+            // Pressed once the others are seen (their names shown), as a player would.
+            Assert.True(Until(() => Gm.startBtn.gameObject.activeSelf && Others.Length == 4 && Others.All(o => o.playerAttributes.name != ""), 40));
             TestGame.Run("click Canvas/UIGameManager/startBtn");
             Assert.True(Until(() => Others.Count(o => o.playerAttributes.team == PunTeams.Team.spy) == 1 && Others.Count(o => o.playerAttributes.team == PunTeams.Team.robber) == 3));
             Assert.Equal(PunTeams.Team.cop, Me.playerAttributes.team);
-            Assert.Matches("^You are the cop this round. And (Bob|Cat|Dan|Eve) is the spy.", Gm.tipText.text);
+            Assert.Matches("^Cop Card activate successfully!\nYou are the cop this round. And (Bob|Cat|Dan|Eve) is the spy.", Gm.tipText.text);
             Assert.True(Net.isPlaying);
             Assert.Equal(GameDataKit.copBornPos, Me.transform.position);
 
@@ -192,9 +193,9 @@ public class MatchTests
         var bob = Others[0];
         Deal(PunTeams.Team.robber, bob.photonView);
         Assert.True(Until(() => bob.playerAttributes.team == PunTeams.Team.robber));
-        int hp = bob.playerAttributes.hp;
+        int hp = bob.playerAttributes.hp - (int)(30 * (1 - bob.playerAttributes.defense * 0.01f));
         Damage(bob.photonView, 30);
-        Assert.True(Until(() => bob.playerAttributes.hp < hp, 5));
+        Assert.True(Until(() => bob.playerAttributes.hp == hp, 5)); // counted once
         Damage(bob.photonView, 1000);
         Assert.True(Until(() => UIMessageManager.mInstance.systemMsgText.text.Contains("Bob is dead."), 10));
         Assert.True(Until(() => bob.playerAttributes.hp == 0, 5));
@@ -290,5 +291,54 @@ public class MatchTests
         a = GameDataKit.UpdatePlayerAttributesAfterArmorChanged(a, armor.Key);
         var b = GameDataKit.GetBasePlayerAttributes(PunTeams.Team.robber);
         Assert.Equal((b.damage + weapon.Value.damage, b.defense + armor.Value.defense), (a.damage, a.defense));
+    }
+
+    [Fact]
+    public void ALaterJoinerGetsTheChestsTheMasterLaid() => Run(() =>
+    {
+        EnterMatch("Alice", false);
+        Assert.False(PhotonNetwork.isMasterClient);
+        Assert.True(Until(() => Net.chestData.chestViewIdList.Count == 20));
+        Assert.All(Net.chestData.chestViewIdList, id => Assert.NotNull(PhotonView.Find(id).GetComponent<ChestPrefab>()));
+    }, () => Player("Bob", true, 4, "wait 40"));
+
+    [Fact]
+    public void APlayerJoiningARunningRoundIsARobber() => Run(() =>
+    {
+        AloneAs(PunTeams.Team.cop);
+        Assert.True(Until(() => Others.Length == 1 && Others[0].playerAttributes.team == PunTeams.Team.robber, 30));
+        Assert.Equal("Bob", Others[0].playerAttributes.name);
+    }, () => Player("Bob", false, 6, "wait 30"));
+
+    [Fact]
+    public void AnotherPlayersCustomSkinIsShownOnTheirCopy() => Run(() =>
+    {
+        EnterMatch("Alice");
+        Assert.True(Until(() => Others.Length == 1 && Others[0].playerRender.bodyMaterial != null, 40));
+        Assert.Equal((64, 32), (Others[0].playerRender.bodyMaterial.mainTexture.width, Others[0].playerRender.headMaterial.mainTexture.height));
+    }, () => TestGame.StartPlayer("wait 3", "type Canvas(First)/InputField(Name) Bob", "click Canvas(First)/Button(Create)",
+        "click tips_newPlayerPackObj/Button(Get)", "call SkinManager.LoadEditorForNewSkin", "click Canvas(SkinEditor)/Button(Back)", "wait 4",
+        "call UserdataController.SetCurSkinName Custom_1", // equipped (equipping in the shop needs the Skin Master purchase)
+        "click Canvas(Shop)/Button(Back)", "click Canvas(MainMenu)/Button(MultiPlayer)", "wait 4", "type Canvas/RoomNameInput R",
+        "click Canvas/JoinRoomBtn", "wait 30"));
+
+    [Fact]
+    public void ARobberReachingTheBoatEndsTheRoundForEveryone()
+    {
+        Process bob = null;
+        Run(() =>
+        {
+            AloneAs(PunTeams.Team.robber);
+            Assert.True(Until(() => Others.Length == 1, 30));
+            var boat = Host.Find("World/FishBoat").transform.position;
+            TestGame.Run(FormattableString.Invariant($"move LocalPlayer {boat.x} {boat.y} {boat.z}"));
+            Host.Frames(0.5f);
+            Assert.Equal("Someone Escape Success By Boat! Robbers win.", Gm.gameoverReasonText.text);
+            Assert.True(Gm.gameOverNode.activeSelf);
+            Assert.False(Net.isPlaying);
+            Assert.False(PhotonNetwork.room.open);
+            Assert.True(bob.WaitForExit(30000));
+            Assert.Contains("gameoverReasonText: \"Someone Escape Success By Boat! Robbers win.\"", bob.StandardOutput.ReadToEnd());
+        }, () => bob = Player("Bob", false, 6, "wait 12", "show"));
     }
 }

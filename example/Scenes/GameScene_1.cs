@@ -24,6 +24,8 @@ public static class GameScene_1
         M.Go("AdMobAdsController", net.transform, typeof(AdMobAdsController));
         M.Go("UnityADSDirector", net.transform, typeof(UnityADSDirector));
         if (EveryplayController.mInstance == null) M.Go("EveryplayController", null, typeof(EveryplayController)).SetActive(true);
+        // The match's own (kept) skin manager, for the skin exchange: the home screen destroys its one before the lobby.
+        if (SkinManager.mInstance == null) M.Go("SkinManager", null, typeof(SkinManager)).SetActive(true);
         UIAudioManager am = M.Go("UIAudioManager", net.transform, typeof(AudioSource), typeof(UIAudioManager)).GetComponent<UIAudioManager>();
         M.Link(am, false);
         Host.Wire(am);
