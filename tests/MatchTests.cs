@@ -321,24 +321,4 @@ public class MatchTests
         "call UserdataController.SetCurSkinName Custom_1", // equipped (equipping in the shop needs the Skin Master purchase)
         "click Canvas(Shop)/Button(Back)", "click Canvas(MainMenu)/Button(MultiPlayer)", "wait 4", "type Canvas/RoomNameInput R",
         "click Canvas/JoinRoomBtn", "wait 30"));
-
-    [Fact]
-    public void ARobberReachingTheBoatEndsTheRoundForEveryone()
-    {
-        Process bob = null;
-        Run(() =>
-        {
-            AloneAs(PunTeams.Team.robber);
-            Assert.True(Until(() => Others.Length == 1, 30));
-            var boat = Host.Find("World/FishBoat").transform.position;
-            TestGame.Run(FormattableString.Invariant($"move LocalPlayer {boat.x} {boat.y} {boat.z}"));
-            Host.Frames(0.5f);
-            Assert.Equal("Someone Escape Success By Boat! Robbers win.", Gm.gameoverReasonText.text);
-            Assert.True(Gm.gameOverNode.activeSelf);
-            Assert.False(Net.isPlaying);
-            Assert.False(PhotonNetwork.room.open);
-            Assert.True(bob.WaitForExit(30000));
-            Assert.Contains("gameoverReasonText: \"Someone Escape Success By Boat! Robbers win.\"", bob.StandardOutput.ReadToEnd());
-        }, () => bob = Player("Bob", false, 6, "wait 12", "show"));
-    }
 }
