@@ -16,7 +16,6 @@ public class BagTests : IDisposable
 
     public BagTests()
     {
-        AndroidInAppPurchaseManager.ActionProductPurchased = null; // the store's static events outlive the scenes of earlier tests
         server = TestGame.StartServer();
         TestGame.Start("UINewLobby");
         Until(() => PhotonNetwork.connected);

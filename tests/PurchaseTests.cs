@@ -12,9 +12,6 @@ public class PurchaseTests
     // The home screen of a returning player (main menu, ads on), after the given saved values.
     public static UIHomeDirector Home(Action saved = null)
     {
-        // JBGPPaymentManager.init adds its static handlers on every home entry; a fresh process starts without them.
-        AndroidInAppPurchaseManager.ActionProductPurchased = AndroidInAppPurchaseManager.ActionProductConsumed = null;
-        AndroidInAppPurchaseManager.ActionBillingSetupFinished = AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = null;
         TestGame.Start("UILoadingScene");
         UserdataController.SetFirstPlay(false);
         UserdataController.SetFirstUseVersion();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,11 @@ public static class TestGame
     {
         PhotonNetwork.Disconnect();
         EngineHost.Reset();
+        // As in a new process: the plug-ins' static events are empty and no recorder instance is left over.
+        foreach (var t in new[] { typeof(Everyplay), typeof(AndroidInAppPurchaseManager) })
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+        EveryplayController.mInstance = null;
         if (!keepPrefs) PlayerPrefs.DeleteAll();
         Host.Start(scene);
     }
