@@ -64,12 +64,12 @@ public class RENetworkCharacter : Photon.MonoBehaviour
         {
             if (playerLogic != null)
             {
-                Destroy(playerLogic);
+                DestroyImmediate(playerLogic);
             }
             LadderPlayer ladderPlayer = GetComponent<LadderPlayer>();
             if (ladderPlayer != null)
             {
-                Destroy(ladderPlayer);
+                DestroyImmediate(ladderPlayer);
             }
             // The owner's custom skin, asked for once this copy is in the player list (refreshed every second).
             Invoke("RequestSkin", 2f);

@@ -34,7 +34,8 @@ public class SocialTests : IDisposable
         if (shows == 0) return;
         guest = TestGame.StartPlayer(new[] { "wait 4", "type InputField(Name) Guest", "click Button(Create)", "click Button(MultiPlayer)", "wait 3",
             "type Canvas/RoomNameInput R", "click Canvas/JoinRoomBtn", "wait 3" }.Concat(Enumerable.Repeat("wait 1\nshow", shows)).ToArray());
-        Until(() => JBLocalGlobalInfo.mInstance.networkPlayerList.Count == 2);
+        Until(() => JBLocalGlobalInfo.mInstance.networkPlayerList.Count == 2
+            && JBLocalGlobalInfo.mInstance.networkPlayerList.All(p => p.GetComponent<RENetworkCharacter>().playerAttributes.name != ""));
     }
 
     // Starts the round as the master's start button does; the seed makes the in-process player the spy, the guest the cop.
