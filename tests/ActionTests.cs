@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using ObveVo;
 using UnityEngine;
 using Xunit;
@@ -11,12 +9,7 @@ using Object = UnityEngine.Object;
 public class ActionTests
 {
     // Frames (with a little real time for the network) until the condition holds.
-    static void Until(Func<bool> done, float seconds = 20)
-    {
-        var sw = Stopwatch.StartNew();
-        while (!done() && sw.Elapsed.TotalSeconds < seconds) { Host.Frames(Host.Step); Thread.Sleep(2); }
-        Assert.True(done());
-    }
+    static void Until(Func<bool> done, float seconds = 20) => Assert.True(TestGame.Until(done, seconds));
 
     static RENetworkCharacter Me => JBRoomLogic.mInstance.localCharacter;
     static UIPropsBarDirector Bar => UIPropsBarDirector.mInstance;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -27,16 +26,7 @@ public class BagTests : IDisposable
 
     public void Dispose() { server.Kill(true); }
 
-    static void Until(Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(clock.Elapsed.TotalSeconds < 15, "timed out");
-            Host.Frames(Host.Step);
-            Thread.Sleep(5);
-        }
-    }
+    static void Until(Func<bool> done) => Assert.True(TestGame.Until(done), "timed out");
 
     static string Run(params string[] commands)
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -15,15 +14,7 @@ public class MatchTests
     static RENetworkCharacter[] Others => UnityEngine.Object.FindObjectsOfType<RENetworkCharacter>().Where(c => !c.photonView.isMine).ToArray();
 
     // Frames (the server answering meanwhile) until cond holds or the time is up.
-    static bool Until(Func<bool> cond, float seconds = 20)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(seconds); !cond(); Thread.Sleep(5))
-        {
-            if (DateTime.UtcNow > end) return false;
-            Host.Frames(Host.Step);
-        }
-        return true;
-    }
+    static bool Until(Func<bool> cond, float seconds = 20) => TestGame.Until(cond, seconds);
 
     // This process's player goes from the lobby into room R (creating it, or joining once it is listed).
     static void EnterMatch(string user, bool create = true)
