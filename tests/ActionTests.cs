@@ -67,6 +67,7 @@ public class ActionTests
         {
             Round("hit", PunTeams.Team.spy, 2);
             Until(() => Object.FindObjectsOfType<RENetworkCharacter>().Any(c => c != Me && (c.transform.position - new Vector3(0, 1, 1.5f)).magnitude < 0.1f));
+            JBNetworkGlobalInfo.mInstance.ResetForNewTaskRound(); // no drawn task replaces the one set here before the hit
             var task = UITaskManager.mInstance; // a spy task "hit a robber" (3) or "hit the cop" (4) under way
             task.beingPerform = true;
             JBNetworkGlobalInfo.mInstance.taskIndex = Object.FindObjectsOfType<RENetworkCharacter>().First(c => c != Me).playerAttributes.team == PunTeams.Team.cop ? 4 : 3;
