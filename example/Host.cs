@@ -306,7 +306,8 @@ public static class Host
     }
 
     static string Value(object v) => v is Object o ? (o == null ? "null" : o.name != "" ? o.name : o.GetType().Name) : v is System.Collections.IEnumerable e && !(v is string)
-        ? "[" + string.Join(", ", e.Cast<object>().Select(Value)) + "]" : v?.ToString() ?? "null";
+        ? "[" + string.Join(", ", e.Cast<object>().Select(Value)) + "]" : v != null && v.ToString() == v.GetType().FullName // a plain data object: its fields
+        ? "{" + string.Join(", ", v.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + Value(f.GetValue(v)))) + "}" : v?.ToString() ?? "null";
 
     static object Convert(string s, Type t)
     {
