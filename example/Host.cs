@@ -319,6 +319,7 @@ public static class Host
             return go.GetComponent(t);
         }
         if (t == typeof(string)) return s;
+        if (t == typeof(Vector3)) { var v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
         if (t.IsEnum) return Enum.Parse(t, s, true);
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
