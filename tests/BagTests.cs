@@ -332,12 +332,16 @@ public class BagTests : IDisposable
     [Fact]
     public void RecordingToggleStartsAndStopsRecording()
     {
+        UserdataController.SetEveryplaySupport(true); // as the home screen saves it on a device that records
+        JBNetworkGlobalInfo.mInstance.StartToPlay();
+        Host.Frames(1.5f);
+        Assert.False(UIGameManager.mInstance.everyplayText.gameObject.activeSelf);
         Run("toggle Canvas/UIGameManager/everyplayToggleObj on");
-        Host.Frames(0.5f);
+        Host.Frames(1.5f);
         Assert.True(Everyplay.IsRecording() && EveryplayController.mInstance.isRecording);
         Assert.True(UIGameManager.mInstance.everyplayText.gameObject.activeSelf);
         Run("toggle Canvas/UIGameManager/everyplayToggleObj off");
-        Host.Frames(0.5f);
-        Assert.False(Everyplay.IsRecording());
+        Host.Frames(1.5f);
+        Assert.False(Everyplay.IsRecording() || UIGameManager.mInstance.everyplayText.gameObject.activeSelf);
     }
 }

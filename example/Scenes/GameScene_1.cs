@@ -197,7 +197,7 @@ public static class GameScene_1
         }
         M.Off(gm.dieCountdownTextBg.gameObject, gm.remainTimeObj, gm.spyLogoObj, gm.startBtn.gameObject, gm.tipNode, gm.generalTipNode,
             gm.generalOKSelfDefineTipNode, gm.disconnectTipNode, gm.gameOverNode, gm.winNode, gm.loseNode, gm.damageScreenLogo,
-            gm.sprintPotionCdImage.gameObject, gm.ragePotionCdImage.gameObject, gm.recoveryPotionCdImage.gameObject, gm.actionHideNode);
+            gm.sprintPotionCdImage.gameObject, gm.ragePotionCdImage.gameObject, gm.recoveryPotionCdImage.gameObject, gm.actionHideNode, gm.everyplayText.gameObject);
 
         BuildPause(c);
         BuildChat(c);
