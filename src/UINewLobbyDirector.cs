@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The lobby scene's director: the chosen room, the one-button message dialog, the loading dialog and the
-// time limit on a join or create that gets no answer.
+// The lobby scene's director: the create, join, random-join and region controls, the room list, the chosen room,
+// the one-button message dialog, the loading dialog and the time limit on a join or create that gets no answer.
 public class UINewLobbyDirector : MonoBehaviour
 {
     public static UINewLobbyDirector mInstance;
@@ -14,6 +14,8 @@ public class UINewLobbyDirector : MonoBehaviour
     public GameObject dialogOneButtonObj;
     public Text dialogOneButtonText;
     public GameObject loadingDialogObj;
+    public InputField roomNameInputField;
+    public Transform roomListNode;
 
     public float roomExcuteTimeOut = 15f;
     private int roomExcuteIndex = 0;
@@ -26,6 +28,58 @@ public class UINewLobbyDirector : MonoBehaviour
     void OnDestroy()
     {
         mInstance = null;
+    }
+
+    public void CreateRoomBtnPressed()
+    {
+        string roomName = roomNameInputField.text == string.Empty ? UserdataController.GetDefaultRoomName() : roomNameInputField.text;
+        PhotonNetwork.player.name = UserdataController.GetUsername();
+        ShowLoadingDialog();
+        JBNetworkKit.mInstance.CreateRoom(roomName, true, true, UserdataController.GetRoomPlayerNum());
+        StartCoroutine(RoomExcuteTimeOut());
+    }
+
+    public void JoinRoomBtnPressed()
+    {
+        PhotonNetwork.player.name = UserdataController.GetUsername();
+        ShowLoadingDialog();
+        JBNetworkKit.mInstance.JoinRoom(roomNameInputField.text);
+        StartCoroutine(RoomExcuteTimeOut());
+    }
+
+    public void RandomRoomBtnPressed()
+    {
+        PhotonNetwork.player.name = UserdataController.GetUsername();
+        ShowLoadingDialog();
+        JBNetworkKit.mInstance.JoinRandomRoom();
+        StartCoroutine(RoomExcuteTimeOut());
+    }
+
+    // The region toggles are named "Region_US", "Region_EU"...
+    public void RegionToggleValueChanged(Toggle toggle)
+    {
+        JBServerRegion region = (JBServerRegion)System.Enum.Parse(typeof(JBServerRegion), toggle.name.Split('_')[1]);
+        if (toggle.isOn && JBNetworkKit.mInstance.NeedSwitchServer(region))
+        {
+            JBNetworkKit.mInstance.SwitchServerRegion(region);
+        }
+    }
+
+    // One room cell a listed room.
+    void OnReceivedRoomListUpdate()
+    {
+        RoomInfo[] rooms = PhotonNetwork.GetRoomList();
+        for (int i = 0; i < roomListNode.childCount; i++)
+        {
+            GameObject cell = roomListNode.GetChild(i).gameObject;
+            cell.SetActive(i < rooms.Length);
+            if (i >= rooms.Length) continue;
+            UIRoomInfoPrefab info = cell.GetComponent<UIRoomInfoPrefab>();
+            info.mGoCreator.text = rooms[i].customProperties["creator"] as string;
+            info.mGoRoomName.text = rooms[i].name;
+            info.mGoPlayerNumInfo.text = rooms[i].playerCount + "/" + rooms[i].maxPlayers;
+            info.mGoRoomJoinable.gameObject.SetActive(rooms[i].open);
+        }
     }
 
     public void ShowDialogOneButton(string message)
