@@ -198,6 +198,16 @@ public static class Host
             case "touch":
                 Input.SetTouches(w.Count < 3 ? new Touch[0] : new[] { new Touch { position = new Vector2(F(w[1]), F(w[2])), phase = w.Count > 3 ? (TouchPhase)Enum.Parse(typeof(TouchPhase), w[3], true) : TouchPhase.Began } });
                 return w.Count < 3 ? "touch lifted" : "touch at " + w[1] + " " + w[2];
+            case "press":
+                {
+                    var et = Need(w[1]).GetComponent<UnityEngine.EventSystems.EventTrigger>();
+                    if (et == null) return "press: no EventTrigger on " + w[1];
+                    if (!et.gameObject.activeInHierarchy) return "press: " + w[1] + " not shown";
+                    bool down = w.Count < 3 || w[2] == "on";
+                    if (down) et.OnPointerDown(new UnityEngine.EventSystems.PointerEventData());
+                    else et.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
+                    return "press " + w[1] + (down ? " down" : " up");
+                }
             case "button":
                 Input.SetButton(w[1], w.Count < 3 || w[2] == "on");
                 return "button " + w[1] + " " + (w.Count < 3 || w[2] == "on" ? "down" : "up");

@@ -27,7 +27,8 @@ public class RENetworkCharacter : Photon.MonoBehaviour
     private bool[] fxShown = new bool[4];
     private GameObject[] fxObj = new GameObject[4];
 
-    // The one-shot animations (REPlayerRenderer reports their end; they repeat while the state stays).
+    // The one-shot animations (REPlayerRenderer reports their end; they repeat while the state stays). Any other state
+    // ends them: it plays an animation that runs until replaced and reports no end.
     public float eatAnimationTime = 1f;
     public float bowAnimationTime = 0.8f;
     private REPlayerState playedState = REPlayerState.Idle;
@@ -134,6 +135,7 @@ public class RENetworkCharacter : Photon.MonoBehaviour
             case REPlayerState.WalkEat: playerRender.PlayAnimator(new REAnimator(eatAnimationTime, AnimatorType.WALK_EAT)); break;
             case REPlayerState.IdleAttack_Bow: playerRender.PlayAnimator(new REAnimator(bowAnimationTime, AnimatorType.IDLE_ATTACK_BOW)); break;
             case REPlayerState.WalkAttack_Bow: playerRender.PlayAnimator(new REAnimator(bowAnimationTime, AnimatorType.WALK_ATTACK_BOW)); break;
+            default: playerRender.PlayAnimator(new REAnimator(0)); break;
         }
     }
 

@@ -459,6 +459,39 @@ public class UIGameManager : MonoBehaviour
         }
     }
 
+    // The attack button, held: the local character attacks with what it holds (eats bread or meat, draws the bow,
+    // else swings), in the walking form while the stick walks it. Let go, it stands.
+    public void AttackBtnDown()
+    {
+        RENetworkCharacter character = JBRoomLogic.mInstance.localCharacter;
+        if (character.m_PlayerState == ObveVo.REPlayerState.Dead)
+        {
+            return;
+        }
+        bool walking = character.GetComponent<MobileFPSInputController>().isWalking;
+        string weapon = character.playerAttributes.weapon;
+        if (weapon == "Bread" || weapon == "Meat")
+        {
+            character.UpdatePlayerState(walking ? ObveVo.REPlayerState.WalkEat : ObveVo.REPlayerState.Eat);
+        }
+        else if (UserdataController.GetCurWeaponTag().Split('_')[0] == "Bow")
+        {
+            character.UpdatePlayerState(walking ? ObveVo.REPlayerState.WalkAttack_Bow : ObveVo.REPlayerState.IdleAttack_Bow);
+        }
+        else
+        {
+            character.UpdatePlayerState(walking ? ObveVo.REPlayerState.WalkAttack : ObveVo.REPlayerState.IdleAttack);
+        }
+    }
+
+    public void AttackBtnUp()
+    {
+        if (JBRoomLogic.mInstance.localCharacter.m_PlayerState != ObveVo.REPlayerState.Dead)
+        {
+            JBRoomLogic.mInstance.localCharacter.UpdatePlayerState(ObveVo.REPlayerState.Idle);
+        }
+    }
+
     public void PopTipNode(string content)
     {
         tipNode.SetActive(true);

@@ -105,6 +105,32 @@ public class ActionTests
         Assert.False(data.chestStatusList[index]);
     }
 
+    // The HUD's attack button, pressed and let go as a finger does: a swing opens the chest ahead; with bread held, one
+    // bite a press held past one eating animation.
+    [Fact]
+    public void TheAttackButtonOpensAChestAndEatsHeldBread()
+    {
+        using var server = TestGame.StartServer();
+        Round("press", PunTeams.Team.robber);
+        var data = JBNetworkGlobalInfo.mInstance.chestData;
+        var chest = Object.FindObjectsOfType<ChestPrefab>().First();
+        int index = data.chestViewIdList.IndexOf(chest.photonView.viewID);
+        Vector3 c = chest.transform.position;
+        TestGame.Run(FormattableString.Invariant($"move LocalPlayer {c.x} {c.y + 0.5f} {c.z - 1.5f}"), "turn LocalPlayer 0", "wait 0.5", "press Canvas/AttackBtn");
+        Assert.Equal(REPlayerState.IdleAttack, Me.m_PlayerState);
+        Assert.True(data.chestStatusList[index]);
+        TestGame.Run("press Canvas/AttackBtn off", "click Canvas/UIChestManager/chestNode/CloseChestBtn");
+        Assert.Equal(REPlayerState.Idle, Me.m_PlayerState);
+
+        int slot = Hold("Bread", 2);
+        TestGame.Run("press Canvas/AttackBtn");
+        Assert.Equal(REPlayerState.Eat, Me.m_PlayerState);
+        Host.Frames(1.2f);
+        TestGame.Run("press Canvas/AttackBtn off");
+        Host.Frames(2);
+        Assert.Equal(1, Bar.propBarDataArray[slot].num);
+    }
+
     [Fact]
     public void DoorHandleIsFittedWithAHeldHandle()
     {

@@ -63,18 +63,17 @@ public class WorldTests
         At(70, 1, 60);
         Assert.True(ladder.latchedToLadder);
         Assert.False(motor.CalFallDamage);
-        Host.Exec("move JoystickUI/Joystick 0 10 0");
+        Host.Exec("move JoystickUI/Backgrounds/Joystick 0 10 0");
         Host.Frames(1);
         Assert.InRange(me.transform.position.y, 1.9f, 2.1f);
-        Host.Exec("move JoystickUI/Joystick 0 -10 0");
+        Host.Exec("move JoystickUI/Backgrounds/Joystick 0 -10 0");
         Host.Frames(0.5f);
         Assert.InRange(me.transform.position.y, 1.4f, 1.6f);
         TestGame.Run("button Jump on");
         Assert.False(ladder.latchedToLadder);
         TestGame.Run("button Jump off");
-        float y = me.transform.position.y;
-        Host.Frames(0.5f);
-        Assert.Equal(y, me.transform.position.y);
+        Host.Frames(1);
+        Assert.Equal(1f, me.transform.position.y, 1); // let go, it drops to the floor below
         Assert.False(motor.CalFallDamage);
         At(0, 1, 0);
         Assert.True(motor.CalFallDamage);
@@ -254,19 +253,55 @@ public class WorldTests
         GameObject me = Enter(PunTeams.Team.robber);
         var motor = me.GetComponent<CharacterMotorCS>();
         int hp = JBRoomLogic.mInstance.localCharacter.playerAttributes.hp;
-        At(0, 100, 0);
-        for (int i = 0; i < 3; i++) { me.transform.position += new Vector3(0, -0.1f, 0); Host.Frames(Host.Step); }   // falling
-        Vector3 start = me.transform.position;
-        me.GetComponent<JBPlayerLogic>().AutoMove(new Vector3(2, -10, 0));
+        Vector3 start = At(0, 100, 0); // falling
+        me.GetComponent<JBPlayerLogic>().AutoMove(new Vector3(2, 0, 0));
         Host.Frames(0.5f);
         Assert.False(motor.CalFallDamage);
         Host.Frames(5);
         Vector3 moved = me.transform.position - start;
-        Assert.True(moved.x > 1.8f && moved.x < 2.2f, moved.ToString());                 // 1 s down and along x; then level, so it stands (grounded)
-        Assert.InRange(moved.y, -10.5f, -9.5f);
+        Assert.InRange(moved.x, 7.8f, 8.3f);                  // 4 s along x, ending in the air
+        Assert.Equal(1f, me.transform.position.y, 1);         // on the prison floor, no damage from the long fall
         Assert.Equal(hp, JBRoomLogic.mInstance.localCharacter.playerAttributes.hp);
         Host.Frames(3);
         Assert.True(motor.CalFallDamage);
+
+        start = At(0, 10, 0);
+        me.GetComponent<JBPlayerLogic>().AutoMove(new Vector3(2, 0, 0));
+        Host.Frames(2);
+        float x = me.transform.position.x;
+        Host.Frames(1);
+        Assert.Equal(x, me.transform.position.x);             // landing ends it
+        Assert.InRange(x - start.x, 1.8f, 2.8f);
+    }
+
+    // A touch on the left half pushes the stick; the player walks along its facing at its speed, and off a floor it falls.
+    [Fact]
+    public void WalkingByTheStickFollowsTheSpeedAndFallsOffAFloor()
+    {
+        using var server = TestGame.StartServer();
+        GameObject me = Enter(PunTeams.Team.robber);
+        float Walk(float seconds)
+        {
+            float z = me.transform.position.z;
+            TestGame.Run("touch 100 200", "touch 100 400 Moved"); // pushed 2.78 units up (of 3)
+            Host.Frames(seconds);
+            TestGame.Run("touch");
+            Host.Frames(0.5f);
+            return me.transform.position.z - z;
+        }
+        At(-10, 1, -20);
+        TestGame.Run("turn LocalPlayer 0");
+        Assert.InRange(Walk(1), 5.2f, 5.9f);                  // robber speed 60: 6 m/s at a full push
+        me.GetComponent<JBPlayerLogic>().UsingSprintPotion();
+        Assert.InRange(Walk(1), 8f, 8.7f);                    // +30
+        Assert.Equal(-10f, me.transform.position.x, 2);
+
+        int hp = JBRoomLogic.mInstance.localCharacter.playerAttributes.hp;
+        At(-10, 1, 20);
+        Walk(2);                                              // off the prison floor's edge (z 26)
+        Host.Frames(2);
+        Assert.Equal(-19f, me.transform.position.y, 1);       // on the ground 20 m below
+        Assert.True(JBRoomLogic.mInstance.localCharacter.playerAttributes.hp < hp);
     }
 
     [Fact]

@@ -9,7 +9,10 @@ public static class ChestPrefabs
         GameObject root = EngineHost.NewPrefab(name);
         root.SetActive(false);
         root.tag = "Chest";
-        root.AddComponent<BoxCollider>().size = new Vector3(1.2f, 1, 0.8f);
+        // Up to a standing player's eye line: no script turns the camera down to the chest.
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.size = new Vector3(1.2f, 2, 0.8f);
+        box.center = new Vector3(0, 0.5f, 0);
         ChestPrefab chest = root.AddComponent<ChestPrefab>();
         MatchRegistry.View(root, 0);
         chest.chestLid = MatchRegistry.Go("chestLid", root.transform, new Vector3(0, 0.5f, 0), typeof(Animator));

@@ -2,6 +2,7 @@
 // tasks, vote, chests UI, purchases and ads, day and night, effects, joystick, and the world's triggers and fixtures.
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ObveVo;
 using M = MatchRegistry;
@@ -32,8 +33,9 @@ public static class GameScene_1
         net.SetActive(true);
 
         GameObject joy = M.Go("JoystickUI", null);
-        M.Go("Joystick", joy.transform, typeof(Image));
-        M.Go("Backgrounds", joy.transform, typeof(Image));
+        // The knob on its background: its local position is the stick's push.
+        GameObject back = M.Go("Backgrounds", joy.transform, typeof(Image));
+        M.Go("Joystick", back.transform, typeof(Image));
         // The UI camera JoystickHide places the stick with (Camera.main).
         Camera ui = M.Go("UICamera", joy.transform, new Vector3(0, 0, -10), typeof(Camera)).GetComponent<Camera>();
         ui.tag = "MainCamera";
@@ -72,6 +74,14 @@ public static class GameScene_1
         M.Box("Floor_Doors", floors.transform, new Vector3(2 * Doors + 2, -0.8f, 30), new Vector3(4 * Doors + 8, 1, 8), null, false);
         M.Box("Floor_Fixtures", floors.transform, new Vector3(-60, -1.3f, -76), new Vector3(8, 1, 84), null, false);
         M.Box("Floor_Animals", floors.transform, new Vector3(250, -0.5f, 200), new Vector3(120, 1, 60), null, false);
+        // the prison's ground between its cells and chests, and the ground under the task zones, the ladders, the
+        // passages' row and their destinations.
+        M.Box("Floor_Prison", floors.transform, new Vector3(0, -0.5f, 0), new Vector3(44, 1, 52), null, false);
+        M.Box("Floor_Tasks", floors.transform, new Vector3(-145, -0.5f, 100), new Vector3(110, 1, 12), null, false);
+        M.Box("Floor_Ladders", floors.transform, new Vector3(75, -0.5f, 60), new Vector3(24, 1, 6), null, false);
+        M.Box("Floor_Passages", floors.transform, new Vector3(-210, -0.5f, -135), new Vector3(150, 1, 40), null, false);
+        M.Box("Floor_Outside", floors.transform, new Vector3(320, -0.5f, -300), new Vector3(60, 1, 8), null, false);
+        M.Box("Floor_BackRoom", floors.transform, new Vector3(23, -0.5f, 40), new Vector3(14, 1, 8), null, false);
 
         EnviromentState env = M.Go("EnviromentState", w, typeof(EnviromentState)).GetComponent<EnviromentState>();
         env.skyBox = Resources.Load("Materials/Skybox", typeof(Material)) as Material;
@@ -190,6 +200,13 @@ public static class GameScene_1
         M.Btn("CopTipBtn", gm.copSpyCardTipButtonNode.transform, gm.CopTipBtnPressed);
         M.Btn("SpyTipBtn", gm.copSpyCardTipButtonNode.transform, gm.SpyTipBtnPressed);
         M.Tog("ActionToggle", c, null, false, gm.ActionNodeToggleValueChanged);
+        EventTrigger attack = M.Go("AttackBtn", c, typeof(Image), typeof(EventTrigger)).GetComponent<EventTrigger>();
+        foreach (var (type, call) in new (EventTriggerType, UnityEngine.Events.UnityAction)[] { (EventTriggerType.PointerDown, gm.AttackBtnDown), (EventTriggerType.PointerUp, gm.AttackBtnUp) })
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(data => call());
+            attack.triggers.Add(entry);
+        }
         for (int i = 1; i <= 6; i++)
         {
             Button b = M.Btn("ActionBtn_" + i, gm.actionNode.transform, null);

@@ -88,13 +88,14 @@ namespace UnityEngine
         }
     }
 
-    // Move slides along solid (non-trigger) colliders, one axis at a time, and reports what stopped it.
+    // Move slides along solid (non-trigger) colliders, one axis at a time, climbs ledges up to stepOffset, and reports what stopped it.
     public class CharacterController : Collider
     {
         public Vector3 center { get; set; }
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
         public bool isGrounded { get; private set; }
+        public float stepOffset { get; set; } = 0.3f;
 
         internal override Bounds Shape() { return Box(center, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius)); }
 
@@ -105,14 +106,33 @@ namespace UnityEngine
             float y = Physics.Sweep(this, new Vector3(0, motion.y, 0), out blocked).y;
             if (blocked) flags |= motion.y < 0 ? CollisionFlags.Below : CollisionFlags.Above;
             transform.position += new Vector3(0, y, 0);
-            float x = Physics.Sweep(this, new Vector3(motion.x, 0, 0), out blocked).x;
-            if (blocked) flags |= CollisionFlags.Sides;
-            transform.position += new Vector3(x, 0, 0);
-            float z = Physics.Sweep(this, new Vector3(0, 0, motion.z), out blocked).z;
-            if (blocked) flags |= CollisionFlags.Sides;
-            transform.position += new Vector3(0, 0, z);
+            Side(new Vector3(motion.x, 0, 0), ref flags);
+            Side(new Vector3(0, 0, motion.z), ref flags);
             isGrounded = (flags & CollisionFlags.Below) != 0;
             return flags;
+        }
+
+        // A side move that meets a ledge no higher than stepOffset goes up onto it.
+        void Side(Vector3 d, ref CollisionFlags flags)
+        {
+            bool blocked, high, ignored;
+            Vector3 m = Physics.Sweep(this, d, out blocked);
+            if (blocked && stepOffset > 0)
+            {
+                Vector3 start = transform.position;
+                transform.position += Physics.Sweep(this, new Vector3(0, stepOffset, 0), out ignored);
+                Vector3 stepped = Physics.Sweep(this, d, out high);
+                if (stepped.sqrMagnitude > m.sqrMagnitude)
+                {
+                    transform.position += stepped;
+                    transform.position += Physics.Sweep(this, new Vector3(0, start.y - transform.position.y, 0), out ignored);
+                    if (high) flags |= CollisionFlags.Sides;
+                    return;
+                }
+                transform.position = start;
+            }
+            if (blocked) flags |= CollisionFlags.Sides;
+            transform.position += m;
         }
     }
 
