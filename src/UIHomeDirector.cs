@@ -383,7 +383,7 @@ public class UIHomeDirector : MonoBehaviour {
         if (ToolClass.CheckIllegalCharacter(s) == false || s == string.Empty)
         {
             Tips_generalInputFieldErrorT.gameObject.SetActive(true);
-
+            tips_generalInputFieldBtn.enabled = false;
         }
         else
         {

@@ -234,8 +234,13 @@ public class PurchaseTests
         Assert.True(hd.tips_generalInputFieldObj.activeSelf);
         hd.tips_generalInputFieldBtn.onClick.Invoke();
         Assert.True(hd.Tips_generalInputFieldErrorT.gameObject.activeSelf);
-        Host.Exec("type Canvas(Tips)/tips_generalInputFieldObj/InputField(NickName) Alice");
-        hd.tips_generalInputFieldBtn.onClick.Invoke();
+        const string dialog = "Canvas(Tips)/tips_generalInputFieldObj/";
+        Host.Exec("type " + dialog + "InputField(NickName) Bad!Name"); // refused as on the first run: OK does nothing
+        Assert.True(hd.Tips_generalInputFieldErrorT.gameObject.activeSelf);
+        Assert.EndsWith("not interactable", Host.Exec("click " + dialog + "Button(OK)"));
+        Assert.Equal(("Bob", 1), (UserdataController.GetUsername(), UserdataController.GetWarehouseItemNum("Name Modify Card")));
+        Host.Exec("type " + dialog + "InputField(NickName) Alice");
+        Host.Exec("click " + dialog + "Button(OK)");
         Assert.Equal(("Alice", "Alice", 0), (UserdataController.GetUsername(), hd.nickNameT.text, UserdataController.GetWarehouseItemNum("Name Modify Card")));
         hd.OnHomeNickNameBtnClick();
         hd.tips_generalButtonBtn.onClick.Invoke();
