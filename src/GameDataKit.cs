@@ -407,6 +407,7 @@ public class GameDataKit : MonoBehaviour
 
 		BasePlayerAttributesData basePlayerAttributesData = GetBasePlayerAttributes(playerAttributes.team);
 		result.inited = true;
+		result.id = playerAttributes.id;
 		result.hp = playerAttributes.hp;
 		result.hunger = basePlayerAttributesData.hunger;
 		result.damage = basePlayerAttributesData.damage;
@@ -442,6 +443,7 @@ public class GameDataKit : MonoBehaviour
 
 		BasePlayerAttributesData basePlayerAttributesData = GetBasePlayerAttributes(playerAttributes.team);
 		result.inited = true;
+		result.id = playerAttributes.id;
 		result.hp = playerAttributes.hp;
 		result.hunger = basePlayerAttributesData.hunger;
 		result.damage = playerAttributes.damage;

@@ -8,8 +8,8 @@ public class JBNetworkGlobalInfo : Photon.MonoBehaviour
 {
     public static JBNetworkGlobalInfo mInstance;
 
-    // One round lasts a whole day (EnviromentState: a day is 1200 s, dark after 780 s).
-    public const int roundTime = 1200;
+    // A round lasts the saved room time (UserdataController.GetDefaultRoomTime); a day (EnviromentState) is 1200 s,
+    // dark after 780 s.
     public const float dayTime = 1200;
     public const float nightStartTime = 780;
     // A new spy task comes this long after the last one ended.
@@ -84,12 +84,13 @@ public class JBNetworkGlobalInfo : Photon.MonoBehaviour
         }
 
         pastTime += Time.deltaTime;
-        remainTime = Mathf.CeilToInt(roundTime - pastTime);
+        remainTime = Mathf.CeilToInt(UserdataController.GetDefaultRoomTime() - pastTime);
         if (remainTime <= 0)
         {
             remainTime = 0;
             isPlaying = false;
-            JBRPC.mInstance.BroadcastGameOver("true^Time is up! Game over!");
+            // The robbers did not escape in time: they have not won.
+            JBRPC.mInstance.BroadcastGameOver("false^Time is up! Game over!");
             return;
         }
         // Everyone else left during the round.
@@ -132,7 +133,7 @@ public class JBNetworkGlobalInfo : Photon.MonoBehaviour
     {
         isPlaying = true;
         pastTime = 0;
-        remainTime = roundTime;
+        remainTime = UserdataController.GetDefaultRoomTime();
         nextTaskTime = taskIntervalTime;
         spyHasExposed = false;
         canVote = false;

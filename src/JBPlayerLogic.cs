@@ -568,6 +568,7 @@ public class JBPlayerLogic : MonoBehaviour
         int index = UnityEngine.Random.Range(0, GameDataKit.bornPos.Length);
         this.gameObject.transform.position = GameDataKit.bornPos[index];
         networkCharacter.UpdatePlayerState(REPlayerState.Idle);
+        int id = networkCharacter.playerAttributes.id;
         if (networkCharacter.playerAttributes.team == PunTeams.Team.robber)
         {
             networkCharacter.playerAttributes = GameDataKit.GetPlayerAttributes(PunTeams.Team.robber);
@@ -581,6 +582,7 @@ public class JBPlayerLogic : MonoBehaviour
                 networkCharacter.playerAttributes.skin = "Skin_Spy";
             }
         }
+        networkCharacter.playerAttributes.id = id;
         initialDamage = networkCharacter.playerAttributes.damage;
         initialSpeed = networkCharacter.playerAttributes.speed;
         initialDefense = networkCharacter.playerAttributes.defense;

@@ -551,6 +551,7 @@ public class JBRoomLogic : MonoBehaviour
         string winReasonStr = result.Split('^')[1];
         UIGameManager.mInstance.gameOverNode.SetActive(true);
         UIGameManager.mInstance.gameoverReasonText.text = winReasonStr;
+        PopGameOverNode(bool.Parse(result.Split('^')[0]));
 
         UIAudioManager.mInstance.PlayOneShot(UIAudioManager.mInstance.gameOver);
 

@@ -143,7 +143,7 @@ public class LobbyTests
         EnterLobby();
         Host.Exec("click Canvas/CreateRoomBtn");
         Assert.True(TestGame.Until(() => JBRoomLogic.mInstance != null && JBRoomLogic.mInstance.localCharacter != null));
-        JBRoomLogic.mInstance.GameOver("x^Robbers escaped");
+        JBRoomLogic.mInstance.GameOver("true^Robbers escaped");
         using var bob = Other("toggle Canvas/RoomList/RoomCell_1", "toggle Canvas/RoomList/RoomCell_1", "show", "click Canvas/RandomRoomBtn", "wait 1", "show");
         string shown = bob.StandardOutput.ReadToEnd();
         Assert.Contains("\"Room is not joinable!\"", shown);

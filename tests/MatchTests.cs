@@ -112,7 +112,7 @@ public class MatchTests
         Me.playerAttributes.hunger = 70;
         Host.Frames(1.5f);
         Assert.Equal((0.4f, 0.7f), (Gm.bloodValueImage.fillAmount, Gm.hungerValueImage.fillAmount), new FloatPair());
-        Assert.Matches("^19:5\\d$", Gm.remainTimeText.text);
+        Assert.Matches("^29:5\\d$", Gm.remainTimeText.text); // the saved room time, 1800 s by default
         Assert.True(Gm.spyLogoObj.activeSelf);
         Assert.Equal("Alice", Gm.spyNameText.text);
         Deal(PunTeams.Team.robber, Me.photonView);
@@ -206,6 +206,9 @@ public class MatchTests
     public void DeathCountsDownFiveSecondsThenRespawns() => Run(() =>
     {
         AloneAs(PunTeams.Team.robber);
+        int id = Me.photonView.viewID;
+        TestGame.Run("toggle Canvas/UIPropsBarDirector/PropItem_2 on"); // a weapon change keeps the id
+        Assert.Equal(id, Me.playerAttributes.id);
         Damage(Me.photonView, 1000);
         Host.Frames(0.2f);
         Assert.Equal(ObveVo.REPlayerState.Dead, Me.m_PlayerState);
@@ -214,21 +217,48 @@ public class MatchTests
         Assert.False(Gm.dieCountdownTextBg.gameObject.activeSelf);
         Assert.Equal(GameDataKit.GetPlayerAttributes(PunTeams.Team.robber).hp, Me.playerAttributes.hp);
         Assert.Contains(GameDataKit.bornPos, p => Vector3.Distance(p, Me.transform.position) < 0.5f);
+        Assert.Equal(id, Me.playerAttributes.id);
     });
+
+    static int Handbooks => GameDataKit.allHandbookTagArray.Sum(UserdataController.GetHandbookNum);
+    static int Prizes(GameObject node) => node.GetComponentsInChildren<PrizeItemPrefab>().Length;
 
     [Fact]
     public void TheCopsDeathEndsTheRoundClosesTheRoomAndTurnsOffTheMatchHandbooks() => Run(() =>
     {
         AloneAs(PunTeams.Team.cop);
         Assert.True(UserdataController.GetHandbookEnabled("Bow"));
+        int handbooks = Handbooks;
         Damage(Me.photonView, 1000);
         Host.Frames(0.5f);
         Assert.True(Gm.gameOverNode.activeSelf);
+        Assert.True(Gm.loseNode.activeSelf && !Gm.winNode.activeSelf); // the robbers won: the cop lost, one prize
+        Assert.Equal((1, handbooks + 1), (Prizes(Gm.loseNode), Handbooks));
         Assert.Equal("Cop had been killed! Game over!", Gm.gameoverReasonText.text);
         Assert.False(Net.isPlaying);
         Assert.False(PhotonNetwork.room.open);
         Assert.False(UserdataController.GetHandbookEnabled("Bow"));
         Assert.False(UserdataController.GetHandbookEnabled("Sword"));
+    });
+
+    // The round ends at the saved room time: robbers who did not escape lose; the cop's death is their win.
+    [Fact]
+    public void ARobberLosesWhenTimeIsUpAndWinsWhenTheCopIsKilled() => Run(() =>
+    {
+        AloneAs(PunTeams.Team.robber);
+        UserdataController.SetDefaultRoomTime(5);
+        int handbooks = Handbooks;
+        Assert.True(Until(() => Gm.gameOverNode.activeSelf, 5));
+        Assert.Equal("Time is up! Game over!", Gm.gameoverReasonText.text);
+        Assert.True(Gm.loseNode.activeSelf && !Gm.winNode.activeSelf);
+        Assert.Equal(handbooks + 1, Handbooks);
+        handbooks = Handbooks;
+        JBRPC.mInstance.BroadcastGameOver("true^Cop had been killed! Game over!"); // as the cop's client sends it
+        Host.Frames(0.5f);
+        Assert.True(Gm.winNode.activeSelf && !Gm.loseNode.activeSelf);
+        int prizes = Prizes(Gm.winNode);
+        Assert.InRange(prizes, 1, 2);
+        Assert.InRange(Handbooks - handbooks, prizes, 2 * prizes); // one or two of each
     });
 
     [Fact]
