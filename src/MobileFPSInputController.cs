@@ -35,7 +35,7 @@ public class MobileFPSInputController : MonoBehaviour
     {
         Vector3 push = Vector3.zero;
         if (networkCharacter.photonView.isMine && networkCharacter.m_PlayerState != REPlayerState.Dead
-            && joystick.gameObject.activeInHierarchy && !(ladderPlayer != null && ladderPlayer.latchedToLadder))
+            && joystick.gameObject.activeInHierarchy && !ladderPlayer.latchedToLadder)
         {
             push = new Vector3(joystick.localPosition.x, 0, joystick.localPosition.y) / maxPush;
             if (push.magnitude > 1)
