@@ -67,11 +67,19 @@ public class ActionTests
         {
             Round("hit", PunTeams.Team.spy, 2);
             Until(() => Object.FindObjectsOfType<RENetworkCharacter>().Any(c => c != Me && (c.transform.position - new Vector3(0, 1, 1.5f)).magnitude < 0.1f));
+            // Dealt the cop, this player was made the spy above and Bob is the spy too: a spy is no task's target, so Bob
+            // is dealt a robber then, which puts him at a cell's spot.
+            var other = Object.FindObjectsOfType<RENetworkCharacter>().First(c => c != Me);
+            if (other.playerAttributes.team == PunTeams.Team.spy)
+            {
+                JBRPC.mInstance.AllocatePlayerRole(GameDataKit.GetPlayerAttributes(PunTeams.Team.robber), other.photonView);
+                Until(() => other.playerAttributes.team == PunTeams.Team.robber && GameDataKit.bornPos.Any(p => (other.transform.position - p).magnitude < 0.2f));
+            }
             JBNetworkGlobalInfo.mInstance.ResetForNewTaskRound(); // no drawn task replaces the one set here before the hit
             var task = UITaskManager.mInstance; // a spy task "hit a robber" (3) or "hit the cop" (4) under way
             task.beingPerform = true;
             JBNetworkGlobalInfo.mInstance.taskIndex = Object.FindObjectsOfType<RENetworkCharacter>().First(c => c != Me).playerAttributes.team == PunTeams.Team.cop ? 4 : 3;
-            Hit(new Vector3(0, 1.8f, 1.5f));
+            Hit(other.transform.position + new Vector3(0, 0.8f, 0)); // Bob's eye line
             Assert.StartsWith("Task finished!", Tip);
             string output = bob.StandardOutput.ReadToEnd();
             Assert.Contains("bloodValueImage: fill 0.", output); // the spy's 12 less the cop's 20 % defense, or a robber's 0 %, of 100 hp
