@@ -278,14 +278,28 @@ public class ActionTests
         Assert.False(Me.playerLogic.isRecoveryActive);
     }
 
+    // The attack button held for one bow draw shoots one arrow: the player it touches loses the bow's damage once.
     [Fact]
-    public void AnArrowActsOnWhatItTouches()
+    public void AnArrowFromTheAttackButtonHurtsThePlayerItTouchesOnce()
     {
         using var server = TestGame.StartServer();
-        Round("bow", PunTeams.Team.cop); // the cop's second slot holds a bow
-        TestGame.Run("toggle Canvas/UIPropsBarDirector/PropItem_2 on");
-        Hit(At("World/PassageBook") - new Vector3(0, 0, 5), REPlayerState.IdleAttack_Bow, 1f); // the arrow leaves as the bow animation ends
-        Assert.Equal(GameDataKit.passageBookContent, Tip);
+        var bob = TestGame.StartPlayer(Join("bow", "wait 12", "move LocalPlayer 0 1 1.5", "wait 30"));
+        try
+        {
+            Round("bow", PunTeams.Team.cop, 2); // the cop's second slot holds a bow
+            TestGame.Run("toggle Canvas/UIPropsBarDirector/PropItem_2 on");
+            var other = Object.FindObjectsOfType<RENetworkCharacter>().First(c => c != Me);
+            Until(() => (other.transform.position - new Vector3(0, 1, 1.5f)).magnitude < 0.1f);
+            int hp = other.playerAttributes.hp;
+            TestGame.Run("move LocalPlayer 0 1 -1.5", "turn LocalPlayer 0", "press Canvas/AttackBtn");
+            Host.Frames(1); // the arrow leaves as the 0.8 s draw ends
+            TestGame.Run("press Canvas/AttackBtn off");
+            int once = hp - (int)(Me.playerAttributes.damage * (1 - other.playerAttributes.defense * 0.01f)); // damage falls with hunger
+            Until(() => other.playerAttributes.hp < hp, 5);
+            Assert.InRange(other.playerAttributes.hp, once, once + 1); // he gets 1 hp back every 2 s
+            Assert.False(TestGame.Until(() => other.playerAttributes.hp < once, 1)); // no second touch
+        }
+        finally { bob.Kill(true); }
     }
 
     [Fact]

@@ -97,7 +97,7 @@ namespace UnityEngine
             Each("OnGUI", true);
             GUI.pressed = null;
             foreach (var d in destroyQueue.ToArray())
-                if (d.Value <= now) { destroyQueue.Remove(d); Object.DestroyImmediate(d.Key); }
+                if (d.Value <= Time.time) { destroyQueue.Remove(d); Object.DestroyImmediate(d.Key); }
             if (PendingScene != null) LoadScene(PendingScene);
         }
 
