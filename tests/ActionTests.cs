@@ -78,7 +78,7 @@ public class ActionTests
             JBNetworkGlobalInfo.mInstance.ResetForNewTaskRound(); // no drawn task replaces the one set here before the hit
             var task = UITaskManager.mInstance; // a spy task "hit a robber" (3) or "hit the cop" (4) under way
             task.beingPerform = true;
-            JBNetworkGlobalInfo.mInstance.taskIndex = Object.FindObjectsOfType<RENetworkCharacter>().First(c => c != Me).playerAttributes.team == PunTeams.Team.cop ? 4 : 3;
+            JBNetworkGlobalInfo.mInstance.taskIndex = other.playerAttributes.team == PunTeams.Team.cop ? 4 : 3;
             Hit(other.transform.position + new Vector3(0, 0.8f, 0)); // Bob's eye line
             Assert.StartsWith("Task finished!", Tip);
             string output = bob.StandardOutput.ReadToEnd();
