@@ -40,7 +40,7 @@ public class EveryplayController : MonoBehaviour
     /// <summary>
     /// Detaches the same four handlers that Start attaches.
     /// </summary>
-    void Destroy()
+    void OnDestroy()
     {
         Everyplay.FaceCamRecordingPermission -= CheckFaceCamRecordingPermission;
         Everyplay.RecordingStarted -= RecordingStarted;

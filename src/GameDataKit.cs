@@ -176,7 +176,7 @@ public class GameDataKit : MonoBehaviour
 			
 			new Vector3(1448, -8.2f, 123),
 			new Vector3(1448, -8.2f, 120),
-			new Vector3(1448, -8.2f, 123),
+			new Vector3(1431, -8.2f, 127),
 			new Vector3(1448, -8.2f, 116),
 			new Vector3(1448, -8.2f, 111)
 		};

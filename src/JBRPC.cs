@@ -700,9 +700,10 @@ public class JBRPC : MonoBehaviour
 
                     JBLocalGlobalInfo.mInstance.networkPlayerList[i].GetComponent<RENetworkCharacter>().ChangedMirrorSkinMat(mat);
 
-                    break;
+                    return;
                 }
             }
+            playerNeedToRefreshSkinList.Add(skinInfo);
         }
         else
         {

@@ -344,9 +344,9 @@ public class JBRoomLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Master only. Builds loot for twenty chests, stores each list in the shared chestData and
-    /// sends it out, then spawns twenty room-owned chests and records a false status and the view
-    /// ID for each. Chest i lines up with chestItemInfoList(i+1), so zero-based chests 18 and 19
+    /// Master only. Builds loot for twenty chests, stores each list in the shared chestData, spawns
+    /// twenty room-owned chests and records a false status and the view ID for each, then sends
+    /// chestData out. Chest i lines up with chestItemInfoList(i+1), so zero-based chests 18 and 19
     /// get the gloves and the key.
     /// </summary>
     void InitChestInGameScene()
@@ -375,9 +375,6 @@ public class JBRoomLogic : MonoBehaviour
             JBNetworkGlobalInfo.mInstance.chestData.chestItemInfoList18 = chestItemList[17];
             JBNetworkGlobalInfo.mInstance.chestData.chestItemInfoList19 = chestItemList[18];
             JBNetworkGlobalInfo.mInstance.chestData.chestItemInfoList20 = chestItemList[19];
-            // The sync is sent here, before the chest loop below appends statuses and view IDs to
-            // the same chestData.
-            JBRPC.mInstance.SyncChestData(JBNetworkGlobalInfo.mInstance.chestData);
 
             List<Vector3> tempPrisonPos = new List<Vector3>();
             List<Vector3> tempPrisonRotation = new List<Vector3>();
@@ -440,6 +437,7 @@ public class JBRoomLogic : MonoBehaviour
                 JBNetworkGlobalInfo.mInstance.chestData.chestStatusList.Add(false);
                 JBNetworkGlobalInfo.mInstance.chestData.chestViewIdList.Add(chestObj.GetPhotonView().viewID);
             }
+            JBRPC.mInstance.SyncChestData(JBNetworkGlobalInfo.mInstance.chestData);
         }
     }
 

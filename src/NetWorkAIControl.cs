@@ -144,6 +144,11 @@ public class NetWorkAIControl : MonoBehaviour {
     /// </summary>
     void AILogic()
     {
+        if ((mState == AIState.Rush || mState == AIState.Attack) && mAISeeker.target == null)
+        {
+            // The chased player is gone (it left the room, say): back to idle.
+            StateChange(AIState.Idle);
+        }
        if (mState == AIState.Idle)
         {
             //踱步
@@ -206,6 +211,7 @@ public class NetWorkAIControl : MonoBehaviour {
             if (Vector3.Distance(transform.position, mAISeeker.target.transform.position) > 18)
             {
                 StateChange(AIState.Flee);
+                SetTarget(Flee_radius);
             }
             #endregion
         }

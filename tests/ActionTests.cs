@@ -243,6 +243,17 @@ public class ActionTests
         TestGame.Run(FormattableString.Invariant($"move LocalPlayer {wolf.transform.position.x} 1 {wolf.transform.position.z + 8}"));
         Host.Frames(6);
         Assert.True(Me.playerAttributes.hp < 100); // it rushed and bit
+        var seeker = wolf.GetComponent<NetWorkAISeeker>();
+        wolf.mState = AIState.Idle; // calm again with the player beside it: a hit makes it charge
+        Me.playerAttributes.damage = 10;
+        Hit(wolf.transform.position + new Vector3(0, 1.3f, 0));
+        Assert.Contains(wolf.mState, new[] { AIState.Rush, AIState.Attack });
+        Assert.Equal(Me.gameObject, seeker.target);
+        var prey = new GameObject("NetworkPlayer(Clone)"); // the player it chases leaves the room
+        seeker.target = prey;
+        Object.DestroyImmediate(prey);
+        Host.Frames(0.2f);
+        Assert.Equal(AIState.Idle, wolf.mState);
     }
 
     [Fact]

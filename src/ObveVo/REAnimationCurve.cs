@@ -40,6 +40,8 @@ namespace ObveVo
 				}
 				if(time < m_Keys[i].time)
 				{
+					if(i == 0)
+						return m_Keys[0].value;
 					Vector3 a = (time - m_Keys[i - 1].time) * (m_Keys[i].value - m_Keys[i - 1].value) / (m_Keys[i].time - m_Keys[i - 1].time) + m_Keys[i - 1].value;
 					return a;
 				}
