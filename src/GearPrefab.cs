@@ -43,7 +43,7 @@ public class GearPrefab : MonoBehaviour {
 		if(data.discount != "0")
 		{
 			shopGear_discountObj.SetActive(true);
-			shopGear_discountT.text = (float.Parse(data.discount) * 100).ToString()+"%";
+			shopGear_discountT.text = (float.Parse(data.discount, System.Globalization.CultureInfo.InvariantCulture) * 100).ToString()+"%";
 		}
 
 		

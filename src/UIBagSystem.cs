@@ -468,7 +468,7 @@ public class UIBagSystem : MonoBehaviour
     //装备
     public void EquipBtnPressed()
     {
-        if (weaponScrollView.activeSelf)    //需要安装武器使用卡
+        if (curHandBookType == "Weapon")    //需要安装武器使用卡
         {
             if (weaponCardUseTimes < 2)     //使用次数少于两次
             {
@@ -493,7 +493,7 @@ public class UIBagSystem : MonoBehaviour
 
             }
         }
-        else if (armorScrollView.activeSelf) //需要安装防具使用卡
+        else if (curHandBookType == "Armor") //需要安装防具使用卡
         {
             if (armorCardUseTimes < 2)
             {

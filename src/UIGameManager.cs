@@ -528,7 +528,7 @@ public class UIGameManager : MonoBehaviour
     /// <param name="content"></param>
     public void PopGeneralOKSelfDefineTipNode(string content)
     {
-        generalTipBtn.onClick.RemoveAllListeners();
+        generalOKSelfDefineTipBtn.onClick.RemoveAllListeners();
         generalOKSelfDefineTipNode.SetActive(true);
         generalOKSelfDefineTipText.text = content;
     }

@@ -52,7 +52,7 @@ public class UIHomeDirector : MonoBehaviour {
             {
                 e.SetActive(false);
             }
-            if(e.name == "Canvas(HomeBG)")
+            if(e != null && e.name == "Canvas(HomeBG)")
             {
                 e.SetActive(true);
             }
@@ -260,7 +260,8 @@ public class UIHomeDirector : MonoBehaviour {
     public void TipsShowLoading()
     {
         tips_loadingObj.SetActive(true);
-        StartCoroutine(TiploadingUnknowError());
+        StopCoroutine("TiploadingUnknowError");
+        StartCoroutine("TiploadingUnknowError");
     }
     IEnumerator TiploadingUnknowError()
     {

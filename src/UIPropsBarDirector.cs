@@ -121,7 +121,10 @@ public class UIPropsBarDirector : MonoBehaviour
                 if(propBarDataArray[i].num <= 0)
                 {
                     propBarDataArray[i] = null;
-                    JBRoomLogic.mInstance.UpdatePlayerAttributesAfterWeaponChanged(null);
+                    if (i == curSelectIndex)
+                    {
+                        JBRoomLogic.mInstance.UpdatePlayerAttributesAfterWeaponChanged(null);
+                    }
                 }
                 RefreshPropBarUI();
                 return;
@@ -161,7 +164,10 @@ public class UIPropsBarDirector : MonoBehaviour
         }
         RefreshPropBarUI();
 
-        JBRoomLogic.mInstance.UpdatePlayerAttributesAfterWeaponChanged(propBarDataArray[curSelectIndex]);
+        if (curSelectIndex != -1)
+        {
+            JBRoomLogic.mInstance.UpdatePlayerAttributesAfterWeaponChanged(propBarDataArray[curSelectIndex]);
+        }
 
         return true;
     }
@@ -262,6 +268,7 @@ public class UIPropsBarDirector : MonoBehaviour
             {
                 propBarDataArray[curSelectIndex] = data;
             }
+            JBRoomLogic.mInstance.UpdatePlayerAttributesAfterWeaponChanged(propBarDataArray[curSelectIndex]);
         }
         RefreshPropBarUI();
         return true;

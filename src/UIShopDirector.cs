@@ -777,9 +777,6 @@ public class UIShopDirector : MonoBehaviour
         curShopBagItemDataList.Clear();
         curShopBagItemDataList = GameDataKit.GetCurWarehouseItemDataList();
 
-        if (curShopBagItemDataList.Count == 0)
-            return;
-
         shopBagItemIntroT.text = string.Empty;
         int itemInstantiateCount = shopBagItemObjectList.Count;
 

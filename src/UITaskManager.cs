@@ -64,7 +64,7 @@ public class UITaskManager : MonoBehaviour {
         if (startTask) {
             taskDeltaTime += Time.deltaTime;
             if (taskDeltaTime > 1) {
-                taskDeltaTime = 0;
+                taskDeltaTime -= 1;
                 taskTotalTime--;
                 if (taskTotalTime <= 0) {
                     ResetTask();

@@ -151,6 +151,10 @@ public class ActionTests
         Hit(handle.transform.position);
         Assert.True(handle.handleActive);
         Assert.Equal(1, Bar.propBarDataArray[slot].num);
+        Hold("Handle"); // a second slot: its handle is held while the other slot's last one is used
+        Hit(Host.Find("World/Doors/HandleIn_2").transform.position);
+        Assert.Null(Bar.propBarDataArray[slot]);
+        Assert.Equal("Handle", Me.playerAttributes.weapon);
     }
 
     [Fact]

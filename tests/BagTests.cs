@@ -118,6 +118,9 @@ public class BagTests : IDisposable
         typeof(UIBagSystem).GetField("weaponCardUseTimes", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Bag, 2);
         Run("click " + B + "equipNode/equipBtn");
         Assert.Equal("Only twice chances for using Weapon Use Card in this round!", Tip);
+        UserdataController.SetWarehouseItemNum("Armor Use Card", 1);
+        Run("toggle " + B + "equipNode/GearTabs/Toggle(Armor) on", "click Canvas/UIGameManager/tipNode/TipOkBtn", "click " + B + "equipNode/equipBtn");
+        Assert.Equal("Only twice chances for using Weapon Use Card in this round!", Tip); // the chosen sword's button
     }
 
     [Fact]

@@ -71,6 +71,9 @@ public class MatchTests
             UserdataController.AddWarehouseItemNum("Cop Card", 1);
             TestGame.Run("click Canvas/UIGameManager/copSpyCardTipButtonNode/CopTipBtn", "click Canvas/UIGameManager/generalTipNode/generalTipBtn");
             Assert.True(Me.useCopCard);
+            UserdataController.AddWarehouseItemNum("Spy Card", 1);
+            TestGame.Run("click Canvas/UIGameManager/copSpyCardTipButtonNode/SpyTipBtn", "click Canvas/UIGameManager/generalTipNode/generalTipBtn");
+            Assert.True(Me.useSpyCard); // the spy tip's card; with both, the cop card wins below
             // Pressed once the others are seen (their names shown), as a player would.
             Assert.True(Until(() => Gm.startBtn.gameObject.activeSelf && Others.Length == 4 && Others.All(o => o.playerAttributes.name != ""), 40));
             TestGame.Run("click Canvas/UIGameManager/startBtn");

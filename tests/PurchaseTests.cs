@@ -203,6 +203,12 @@ public class PurchaseTests
         Assert.All(weapons.Where(t => t != "Sword2"), t => Assert.True(UserdataController.GetHandbookNum(t) > 0, t));
         Assert.Equal(0, UserdataController.GetHandbookNum("Sword2"));
         Assert.Equal(83, weapons.Sum(UserdataController.GetHandbookNum));
+        Host.Exec("toggle Canvas(Mystery)/Grid(MysteryGear)/Toggle(MysteryGearCell)(Clone)#0 on");
+        md.MysteryGearGrid.transform.GetChild(0).GetComponent<GearPrefab>().mystertItem_num = 100;
+        for (int i = 0; i < 40; i++) md.OnMysteryGearBuyBtnPressed();
+        var armors = GameDataKit.GetHandbookDataListByType(HandbookType.Armor).Select(h => h.tag).ToList();
+        Assert.All(armors.Where(t => t != "Armor2"), t => Assert.True(UserdataController.GetHandbookNum(t) > 0, t));
+        Assert.Equal(0, UserdataController.GetHandbookNum("Armor2"));
     }
 
     [Fact]
@@ -242,6 +248,8 @@ public class PurchaseTests
         Host.Exec("type " + dialog + "InputField(NickName) Alice");
         Host.Exec("click " + dialog + "Button(OK)");
         Assert.Equal(("Alice", "Alice", 0), (UserdataController.GetUsername(), hd.nickNameT.text, UserdataController.GetWarehouseItemNum("Name Modify Card")));
+        Host.Exec("call UIHomeDirector.ToShopView"); // the shop's bag no longer lists the used card
+        Assert.Equal("", UIShopDirector.mInstance.shopBagGrid.transform.GetChild(0).GetComponent<ItemPrefab>().numText.text);
         hd.OnHomeNickNameBtnClick();
         hd.tips_generalButtonBtn.onClick.Invoke();
         Assert.Equal("Name Modify Card", hd.tips_purchaseNameT.text);
