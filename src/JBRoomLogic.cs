@@ -54,8 +54,7 @@ public class JBRoomLogic : MonoBehaviour
         // clients find that same object through its singleton.
         if (PhotonNetwork.isMasterClient)
         {
-            GameObject networkGlobalInfo = PhotonNetwork.InstantiateSceneObject("JBNetworkGlobalInfo", Vector3.zero, Quaternion.identity, 0, null);
-            this.networkGlobalInfo = networkGlobalInfo.GetComponent<JBNetworkGlobalInfo>();
+            networkGlobalInfo = PhotonNetwork.InstantiateSceneObject("JBNetworkGlobalInfo", Vector3.zero, Quaternion.identity, 0, null).GetComponent<JBNetworkGlobalInfo>();
         }
         else
         {
@@ -216,8 +215,8 @@ public class JBRoomLogic : MonoBehaviour
     public void AllocateAllPlayerRole()
     {
         int netPlayerCount = JBLocalGlobalInfo.mInstance.networkPlayerList.Count;
-        int allocatedCopInt = 0;
-        int allocatedSpyInt = 0;
+        int allocatedCopIndex = 0;
+        int allocatedSpyIndex = 0;
 
         List<int> copCardList = new List<int>();
         List<int> spyCardList = new List<int>();
@@ -238,26 +237,26 @@ public class JBRoomLogic : MonoBehaviour
 
         if (copCardList.Count > 0)
         {
-            allocatedCopInt = copCardList[UnityEngine.Random.Range(0, copCardList.Count)];
+            allocatedCopIndex = copCardList[UnityEngine.Random.Range(0, copCardList.Count)];
         }
         else
         {
             // Integer Random.Range excludes its upper bound, so this covers indices 0 to count-1.
-            allocatedCopInt = UnityEngine.Random.Range(0, netPlayerCount);
+            allocatedCopIndex = UnityEngine.Random.Range(0, netPlayerCount);
         }
 
         if (spyCardList.Count > 0)
         {
             // Removing the cop first stops a player who used both cards from also being picked as
             // spy.
-            if(spyCardList.Contains(allocatedCopInt))
+            if(spyCardList.Contains(allocatedCopIndex))
             {
-                spyCardList.Remove(allocatedCopInt);
+                spyCardList.Remove(allocatedCopIndex);
             }
 
             if (spyCardList.Count > 0)
             {
-                allocatedSpyInt = spyCardList[UnityEngine.Random.Range(0, spyCardList.Count)];
+                allocatedSpyIndex = spyCardList[UnityEngine.Random.Range(0, spyCardList.Count)];
             }
             else
             {
@@ -265,8 +264,8 @@ public class JBRoomLogic : MonoBehaviour
                 // in the list to finish.
                 do
                 {
-                    allocatedSpyInt = UnityEngine.Random.Range(0, netPlayerCount);
-                } while (allocatedSpyInt == allocatedCopInt);
+                    allocatedSpyIndex = UnityEngine.Random.Range(0, netPlayerCount);
+                } while (allocatedSpyIndex == allocatedCopIndex);
             }
         }
         else
@@ -274,19 +273,19 @@ public class JBRoomLogic : MonoBehaviour
             // Same redraw, used when nobody used a spy card.
             do
             {
-                allocatedSpyInt = UnityEngine.Random.Range(0, netPlayerCount);
-            } while (allocatedSpyInt == allocatedCopInt);
+                allocatedSpyIndex = UnityEngine.Random.Range(0, netPlayerCount);
+            } while (allocatedSpyIndex == allocatedCopIndex);
         }
 
         for (int i = 0; i < netPlayerCount; i++)
         {
-            if (i == allocatedCopInt)
+            if (i == allocatedCopIndex)
             {
                 NetworkPlayerAttributes netPlayerAttributes = GameDataKit.GetPlayerAttributes(PunTeams.Team.cop);
-                netPlayerAttributes.name = JBLocalGlobalInfo.mInstance.networkPlayerList[allocatedSpyInt].GetComponent<RENetworkCharacter>().playerAttributes.name;
+                netPlayerAttributes.name = JBLocalGlobalInfo.mInstance.networkPlayerList[allocatedSpyIndex].GetComponent<RENetworkCharacter>().playerAttributes.name;
                 JBRPC.mInstance.AllocatePlayerRole(netPlayerAttributes, JBLocalGlobalInfo.mInstance.networkPlayerList[i].GetComponent<PhotonView>());
             }
-            else if (i == allocatedSpyInt)
+            else if (i == allocatedSpyIndex)
             {
                 JBRPC.mInstance.AllocatePlayerRole(GameDataKit.GetPlayerAttributes(PunTeams.Team.spy), JBLocalGlobalInfo.mInstance.networkPlayerList[i].GetComponent<PhotonView>());
             }
@@ -389,7 +388,7 @@ public class JBRoomLogic : MonoBehaviour
             //箱子位置随机，并按四个在监狱和十四个在其他区域分配位置
             List<Vector3> chestPosList = new List<Vector3>();
             List<Vector3> chestRotationList = new List<Vector3>(); 
-            while (chestPosList.Count < 4)
+            while (chestPosList.Count < GameDataKit.chestPrisonNum)
             {
                 // Position and rotation are removed at the same index, so the two lists stay
                 // paired and no spot is used twice. This needs at least four prison spots and
@@ -410,7 +409,7 @@ public class JBRoomLogic : MonoBehaviour
             }
 
             //箱子生成
-            for(int i = 0; i < 20; i++)
+            for(int i = 0; i < GameDataKit.chestNum; i++)
             {
                 // Chests 0–17 use the shuffled spots; 18 and 19 sit at fixed places whose loot
                 // AllocateChestItem reserves for the gloves and the key.
@@ -450,57 +449,57 @@ public class JBRoomLogic : MonoBehaviour
     /// </summary>
     public List<ChestItemInfo>[] AllocateChestItem()
     {
-        List<ChestItemInfo>[] chestItemList = new List<ChestItemInfo>[20];
-        for (int i = 0; i < 20; i++)
+        List<ChestItemInfo>[] chestItemList = new List<ChestItemInfo>[GameDataKit.chestNum];
+        for (int i = 0; i < GameDataKit.chestNum; i++)
         {
             chestItemList[i] = new List<ChestItemInfo>();
         }
         List<ChestItemData> allItemList = GameDataKit.GetAllChestItemList();
         int allItemNum = allItemList.Count;
-        int[,] itemAllocatedNum = new int[20,allItemNum];
-        int[] Num = new int[allItemNum];
-        for(int i = 0; i < 20; i++)
+        int[,] itemAllocatedNum = new int[GameDataKit.chestNum,allItemNum];
+        int[] itemTotalNum = new int[allItemNum];
+        for(int i = 0; i < GameDataKit.chestNum; i++)
         {
             for(int j = 0; j < allItemNum; j++)
             {
                 // The +1 makes perMax reachable, because integer Random.Range excludes its upper
                 // end.
                 itemAllocatedNum[i, j] = UnityEngine.Random.Range(allItemList[j].perMin, allItemList[j].perMax + 1);
-                Num[j] += itemAllocatedNum[i, j];
+                itemTotalNum[j] += itemAllocatedNum[i, j];
             }
         }
         for(int i = 0; i < allItemNum; i++)
         {
-            while(Num[i] < allItemList[i].min)
+            while(itemTotalNum[i] < allItemList[i].min)
             {
-                for(int j = 0; j < 20; j++)
+                for(int j = 0; j < GameDataKit.chestNum; j++)
                 {
                     if(itemAllocatedNum[j, i] < allItemList[i].perMax)
                     {
                         itemAllocatedNum[j, i]++;
-                        Num[i]++;
+                        itemTotalNum[i]++;
                         // The break stops as soon as min is met, so the last pass may raise only
                         // some chests.
-                        if(Num[i] >= allItemList[i].min)
+                        if(itemTotalNum[i] >= allItemList[i].min)
                             break;
                     }
                 }
             }
-            while(Num[i] > allItemList[i].max)
+            while(itemTotalNum[i] > allItemList[i].max)
             {
-                for(int j = 0; j < 20; j++)
+                for(int j = 0; j < GameDataKit.chestNum; j++)
                 {
                     if(itemAllocatedNum[j, i] > allItemList[i].perMin)
                     {
                         itemAllocatedNum[j, i]--;
-                        Num[i]--;
-                        if(Num[i] <= allItemList[i].max)
+                        itemTotalNum[i]--;
+                        if(itemTotalNum[i] <= allItemList[i].max)
                             break;
                     }
                 }
             }
         }
-        for(int i = 0; i < 20; i++)
+        for(int i = 0; i < GameDataKit.chestNum; i++)
         {
             for(int j = 0; j < allItemNum; j++)
             {
