@@ -539,10 +539,7 @@ public class GameDataKit : MonoBehaviour
 	/// <returns>The handbook data list by type.</returns>
 	/// <param name="type">Type.</param>
 	public static List<HandbookData> GetHandbookDataListByType(HandbookType type){
-		List<HandbookData> resultHandbookData = new List<HandbookData>();
-		resultHandbookData = JBXmlReader.mInstance.ReadHandbook(type);
-
-		return resultHandbookData;
+		return JBXmlReader.mInstance.ReadHandbook(type);
 	}
 
 	/// <summary>
@@ -617,43 +614,28 @@ public class GameDataKit : MonoBehaviour
 	/// </summary>
 	/// <returns>The all chest item list.</returns>
 	public static List<ChestItemData> GetAllChestItemList(){
-		List<ChestItemData> result = new List<ChestItemData>();
-
-		result = JBXmlReader.mInstance.ReadChestItem();
-		return result;
+		return JBXmlReader.mInstance.ReadChestItem();
 	}
 
 	public static List<string> GetSpyTaskList(){
-		List<string> result = new List<string>();
-		result = JBXmlReader.mInstance.spyTaskList;
-		
-		return result;
+		return JBXmlReader.mInstance.spyTaskList;
 	}
 	public static List<string> GetRobberTaskList(){
-		List<string> result = new List<string>();
-		result = JBXmlReader.mInstance.robberTaskList;
-		
-		return result;
+		return JBXmlReader.mInstance.robberTaskList;
 	}
 	/// <summary>
 	/// gets the task time list
 	/// </summary>
 	/// <returns>The task time list.</returns>
 	public static List<int> GetTaskTimeList(){
-		List<int> result = new List<int>();
-		result = JBXmlReader.mInstance.taskTimeList;
-		
-		return result;
+		return JBXmlReader.mInstance.taskTimeList;
 	}
 	/// <summary>
 	/// gets the shop gear list
 	/// </summary>
 	/// <returns>The shop gear list.</returns>
 	public static List<ShopGearData> GetShopGearList(){
-		List<ShopGearData> result = new List<ShopGearData>();
-		
-		result = JBXmlReader.mInstance.ReadShopGear();
-		return result;
+		return JBXmlReader.mInstance.ReadShopGear();
 	}
 
 	public static List<ShopSkinData> GetShopSkinList(){
@@ -665,30 +647,28 @@ public class GameDataKit : MonoBehaviour
 	/// </summary>
 	/// <returns>The mystery item list.</returns>
 	public static List<MysteryItemData> GetMysteryItemList(){
-		List<MysteryItemData> result = new List<MysteryItemData>();
-		List<MysteryItemData> reMagArray = new List<MysteryItemData>();
+		List<MysteryItemData> allItemList = JBXmlReader.mInstance.mysteryItemDataList;
+		List<MysteryItemData> pickedItemList = new List<MysteryItemData>();
 		
-		result = JBXmlReader.mInstance.mysteryItemDataList;
-		int[] arr = new int[result.Count];
+		int[] probabilitySums = new int[allItemList.Count];
 		int temSum = 0;
-		for(int i=0;i<result.Count;i++){
-			temSum = temSum + result[i].probability;
-			arr[i] = temSum;
+		for(int i=0;i<allItemList.Count;i++){
+			temSum = temSum + allItemList[i].probability;
+			probabilitySums[i] = temSum;
 		}
-		while(reMagArray.Count < 4){
-			int index = UnityEngine.Random.Range(1, 1000);
-			MysteryItemData jbName = new MysteryItemData();
+		while(pickedItemList.Count < 4){
+			int roll = UnityEngine.Random.Range(1, 1000);
+			MysteryItemData pickedItem = allItemList[allItemList.Count - 1];
 			bool isEquals = false;
-            jbName = result[result.Count - 1];
-				for(int j=0;j< arr.Length;j++){
-					if(arr[j] > index){
-						jbName = result[j];
+				for(int j=0;j< probabilitySums.Length;j++){
+					if(probabilitySums[j] > roll){
+						pickedItem = allItemList[j];
 						break;
 					}
 				}
 				
-				foreach(MysteryItemData ms in reMagArray){
-					if(jbName.name == ms.name){
+				foreach(MysteryItemData ms in pickedItemList){
+					if(pickedItem.name == ms.name){
 						isEquals = true;
 						break;
 					}
@@ -697,22 +677,21 @@ public class GameDataKit : MonoBehaviour
 					}
 				}
 				if(!isEquals){
-					int curnumInt = UnityEngine.Random.Range(jbName.minnum, jbName.maxnum);
-					jbName.curnum = curnumInt;
-					int discount = UnityEngine.Random.Range(1, 1000);
+					pickedItem.curnum = UnityEngine.Random.Range(pickedItem.minnum, pickedItem.maxnum);
+					int discountRoll = UnityEngine.Random.Range(1, 1000);
 					int curdiscount = 10;
-					if(discount > jbName.discount10){
+					if(discountRoll > pickedItem.discount10){
 						curdiscount = 50;
 					}
-					if(discount > jbName.discount10 + jbName.discount50){
+					if(discountRoll > pickedItem.discount10 + pickedItem.discount50){
 						curdiscount = 100;
 					}
-					jbName.curdiscount = curdiscount;
-					jbName.curprice = Mathf.CeilToInt(curdiscount*1.0f/100*jbName.price);
-					reMagArray.Add(jbName);
+					pickedItem.curdiscount = curdiscount;
+					pickedItem.curprice = Mathf.CeilToInt(curdiscount*1.0f/100*pickedItem.price);
+					pickedItemList.Add(pickedItem);
 				}
 		}
-		return reMagArray;
+		return pickedItemList;
 	}
 
 	/// <summary>
@@ -776,11 +755,7 @@ public class GameDataKit : MonoBehaviour
 	/// </summary>
 	/// <returns>The tip list.</returns>
 	public static List<string> GetTipList(){
-		List<string> result = new List<string>();
-		
-		result = JBXmlReader.mInstance.ReadTipList();
-
-		return result;
+		return JBXmlReader.mInstance.ReadTipList();
 	}
 
 	/// <summary>
@@ -789,19 +764,18 @@ public class GameDataKit : MonoBehaviour
 	/// <returns>The current setted skin info.</returns>
 	public static GSkinItemInfo GetCurSettedSkinInfo()
 	{
-		GSkinItemInfo result = GetSkinItemInfoByName(UserdataController.GetCurSkinName());
-		return result;
+		return GetSkinItemInfoByName(UserdataController.GetCurSkinName());
 	}
 
 	public static GSkinItemInfo GetSkinItemInfoByName(string name)
 	{
-		bool isSystemSkin = true;
+		bool isCustomSkin = true;
 		int skinId = 0;
 		for (int i=0;i<allSystemSkinNameList.Length;i++)
 		{
 			if (allSystemSkinNameList[i] == name)
 			{
-				isSystemSkin = false;
+				isCustomSkin = false;
 				break;
 			}
 		}

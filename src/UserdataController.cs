@@ -420,9 +420,8 @@ public class UserdataController: MonoBehaviour
 
     public static bool EnableSkin(string name)
     {
-        bool returnValue = true;
         ObscuredPrefs.SetInt("SkinEnabled_" + name.ToString(), 1);
-        return returnValue;
+        return true;
     }
     public static void DisableSkin(string name)
     {
@@ -444,9 +443,7 @@ public class UserdataController: MonoBehaviour
     }
     public static Color32 GetSavedColor(int index)
     {
-        Color32 colorDefault = new Color32();
-        colorDefault = StringToColor(PlayerPrefs.GetString("UISavedColor_" + index.ToString(), "251_249_249_255"));//default value : white smoke
-        return colorDefault;
+        return StringToColor(PlayerPrefs.GetString("UISavedColor_" + index.ToString(), "251_249_249_255"));//default value : white smoke
     }
 
     private static string ColorToString(Color32 color)
@@ -469,9 +466,9 @@ public class UserdataController: MonoBehaviour
 	{
 		return ObscuredPrefs.GetInt("FromSkinEditorSceneToHome", 0).Equals(1)?true:false;
 	}
-	public static void SetFromSkinEditorSceneToHome(bool arg)
+	public static void SetFromSkinEditorSceneToHome(bool isFromSkinEditor)
 	{
-		ObscuredPrefs.SetInt("FromSkinEditorSceneToHome", arg?1:0);
+		ObscuredPrefs.SetInt("FromSkinEditorSceneToHome", isFromSkinEditor?1:0);
 	}
 	public static bool GetFirstPlaySkinEditorScene()
     {
