@@ -55,8 +55,8 @@ public class AIPropDropControl : MonoBehaviour
         if (other.gameObject.name.Contains("NetworkPlayer") && other.gameObject.GetComponent<PhotonView>().isMine)
         {
             Vector3 direcDropPlayer = (other.gameObject.transform.position - transform.position).normalized;
-            Vector3 rayJump = new Vector3(0f, 0.3f, 0f);
-            mRigidbody.velocity = (direcDropPlayer + rayJump) * 5f;
+            Vector3 upwardLift = new Vector3(0f, 0.3f, 0f);
+            mRigidbody.velocity = (direcDropPlayer + upwardLift) * 5f;
 
             DropPropItemInfo itemInfo = gameObject.GetComponent<DropPropPrefab>().itemInfo;
             UIPropsBarDirector.mInstance.UpdatePropBarByGetDropPropItem(itemInfo);

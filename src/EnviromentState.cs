@@ -122,7 +122,7 @@ public class EnviromentState : MonoBehaviour {
         }
         if (JBNetworkGlobalInfo.mInstance.pastTime > 0)
         {
-            curtime = JBNetworkGlobalInfo.mInstance.dayOrNightPastTime % 1200;
+            curtime = JBNetworkGlobalInfo.mInstance.dayOrNightPastTime % JBNetworkGlobalInfo.dayTime;
             if (curtime <= DayTimer[0])//过0时
             {
                 checkTime += Time.deltaTime;

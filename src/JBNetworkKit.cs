@@ -223,12 +223,12 @@ public class JBNetworkKit : MonoBehaviour
             if (info.isAi)
             {
                 go = PhotonNetwork.InstantiateSceneObject("AIDropPropPrefab", globalPosition, Quaternion.Euler(rotation), 0,
-                    null) as GameObject;
+                    null);
             }
             else
             {
                 go = PhotonNetwork.InstantiateSceneObject("DropPropPrefab", globalPosition, Quaternion.Euler(rotation), 0,
-                    null) as GameObject;
+                    null);
             }
             
             go.GetComponent<DropPropPrefab>().itemInfo = info;
@@ -246,7 +246,7 @@ public class JBNetworkKit : MonoBehaviour
     {
         if (PhotonNetwork.isMasterClient)
         {
-            GameObject go = PhotonNetwork.InstantiateSceneObject(prefabName, globalPosition, Quaternion.Euler(rotation), 0, null) as GameObject;
+            GameObject go = PhotonNetwork.InstantiateSceneObject(prefabName, globalPosition, Quaternion.Euler(rotation), 0, null);
 
             if (JBNetworkGlobalInfo.mInstance != null)
             {
@@ -400,8 +400,7 @@ public class JBNetworkKit : MonoBehaviour
         {
             mOpTimeForCheckConnectionState = 0f;
 
-            ConnectionState connectionState = PhotonNetwork.connectionState;
-            if (connectionState == ConnectionState.Disconnected)
+            if (PhotonNetwork.connectionState == ConnectionState.Disconnected)
             {
                 if (Application.loadedLevelName == "UINewLobby")
                 {

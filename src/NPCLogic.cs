@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class NPCLogic : MonoBehaviour
 {
-    private bool isMe = false;
+    private bool isDialogShown = false;
     public int NPCIndex = 1;
     // Use this for initialization
     void Start()
@@ -25,7 +25,7 @@ public class NPCLogic : MonoBehaviour
                 if (JBRoomLogic.mInstance.localCharacter.playerAttributes.weapon == "Purse")//背着钱包才能触发
                 {
                     SecretPassageDirector.mInstance.NPCDialogInMessFunc(NPCIndex, true);
-                    isMe = true;
+                    isDialogShown = true;
                 }
             }
             else
@@ -42,9 +42,9 @@ public class NPCLogic : MonoBehaviour
         {
             if (NPCIndex == 2)
             {
-                if (isMe)
+                if (isDialogShown)
                 {
-                    isMe = false;
+                    isDialogShown = false;
                     SecretPassageDirector.mInstance.NPCDialogInMessFunc(NPCIndex, false);
                 }
             }

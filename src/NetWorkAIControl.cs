@@ -247,8 +247,8 @@ public class NetWorkAIControl : MonoBehaviour {
                     mNavMeshAgent.speed = initSpeed;
                     mAnimator.SetFloat("speed", 0.5f);
 
-                    int num = Random.Range(0, 3);
-                    if (num==1)
+                    int soundRoll = Random.Range(0, 3);
+                    if (soundRoll==1)
                     {
                         if (mclip_Patrol != null)
                         {
@@ -366,9 +366,9 @@ public class NetWorkAIControl : MonoBehaviour {
         mAnimator.SetBool("attack", false);
     }
 
-    void SpeedChange(float s)
+    void SpeedChange(float speedFactor)
     {
-        mNavMeshAgent.speed = initSpeed * s;
+        mNavMeshAgent.speed = initSpeed * speedFactor;
     }
     #endregion
 
@@ -403,9 +403,8 @@ public class NetWorkAIControl : MonoBehaviour {
     {
         if (e.viewID == mPhotonView.viewID)
         {
-            int damage = e.damage;
             //如果被击打，则掉血
-            decreaseBlood(damage);
+            decreaseBlood(e.damage);
         }
     }
     /// <summary>
@@ -439,8 +438,8 @@ public class NetWorkAIControl : MonoBehaviour {
                 //如果在空闲和巡逻状态，则按概率进入逃跑状态
                 if (mState == AIState.Idle || mState == AIState.Patrol)
                 {
-                    int type = Random.Range(0, 2);
-                    if (type == 1)
+                    int fleeRoll = Random.Range(0, 2);
+                    if (fleeRoll == 1)
                     {
                         StateChange(AIState.Flee);
                         SetTarget(Flee_radius);
