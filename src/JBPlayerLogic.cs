@@ -263,9 +263,9 @@ public class JBPlayerLogic : MonoBehaviour
                         else if (!UserdataController.GetHasEquipGloves())
                         {
                             networkCharacter.audioManager.PlayOneShot(networkCharacter.audioManager.electricity);
-                            JBDamageEventArgs argse = new JBDamageEventArgs();
-                            argse.damage = 70;
-                            OnBeDamaged(null, argse);
+                            JBDamageEventArgs shockDamageArgs = new JBDamageEventArgs();
+                            shockDamageArgs.damage = 70;
+                            OnBeDamaged(null, shockDamageArgs);
                             UIGameManager.mInstance.PopTipNode("You need some insulator to avoid electrical shock!");
                         }
                         break;

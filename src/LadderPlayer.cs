@@ -96,8 +96,7 @@ public class LadderPlayer : MonoBehaviour
         Vector3 capsuleBottom = transform.position + characterController.center + Vector3.up * (-characterController.height * 0.5F);
         Vector3 capsuleTop = capsuleBottom + Vector3.up * characterController.height;
 
-        bool forkWard = Physics.CapsuleCast(capsuleBottom, capsuleTop, characterController.radius, transform.forward, out hit, characterController.radius);
-        if (forkWard)
+        if (Physics.CapsuleCast(capsuleBottom, capsuleTop, characterController.radius, transform.forward, out hit, characterController.radius))
         {
             return;
         }

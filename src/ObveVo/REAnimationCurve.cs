@@ -42,8 +42,7 @@ namespace ObveVo
 				{
 					if(i == 0)
 						return m_Keys[0].value;
-					Vector3 a = (time - m_Keys[i - 1].time) * (m_Keys[i].value - m_Keys[i - 1].value) / (m_Keys[i].time - m_Keys[i - 1].time) + m_Keys[i - 1].value;
-					return a;
+					return (time - m_Keys[i - 1].time) * (m_Keys[i].value - m_Keys[i - 1].value) / (m_Keys[i].time - m_Keys[i - 1].time) + m_Keys[i - 1].value;
 				}
 			}
 

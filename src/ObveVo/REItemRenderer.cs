@@ -446,12 +446,12 @@ namespace ObveVo
 		
 		void GenerateMesh(GameObject obj)
 		{
-			MeshFilter mesh = obj.GetComponent<MeshFilter>();
+			MeshFilter meshFilter = obj.GetComponent<MeshFilter>();
 			MeshRenderer renderer = obj.GetComponent<MeshRenderer>();
 			
-			if(mesh == null)
+			if(meshFilter == null)
 			{
-				mesh = obj.AddComponent<MeshFilter>();
+				meshFilter = obj.AddComponent<MeshFilter>();
 			}
 			if(renderer == null)
 			{
@@ -464,18 +464,18 @@ namespace ObveVo
 			
 			if(vertices.Count > 0)
 			{
-				mesh.mesh.Clear();
-				mesh.mesh.vertices = vertices.ToArray();
-				mesh.mesh.uv = uvs.ToArray();
-				mesh.mesh.colors = colors.ToArray();
-				mesh.mesh.triangles = indices.ToArray();
+				meshFilter.mesh.Clear();
+				meshFilter.mesh.vertices = vertices.ToArray();
+				meshFilter.mesh.uv = uvs.ToArray();
+				meshFilter.mesh.colors = colors.ToArray();
+				meshFilter.mesh.triangles = indices.ToArray();
 				
-				mesh.mesh.Optimize();
-				mesh.mesh.RecalculateNormals();
+				meshFilter.mesh.Optimize();
+				meshFilter.mesh.RecalculateNormals();
 			}
 			else
 			{
-				mesh.mesh.Clear();
+				meshFilter.mesh.Clear();
 			}
 			vertices.Clear();
 			uvs.Clear();
