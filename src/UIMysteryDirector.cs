@@ -52,7 +52,7 @@ public class UIMysteryDirector : MonoBehaviour
     private bool mutexN = false;
     private bool mutex1 = false;
 
-    private RefreshItem[] refreshItems = new RefreshItem[4];
+    private RefreshItem[] refreshItems = new RefreshItem[mysteryGearCount];
 
 	public bool refresh_flag = false;
     private struct RefreshItem
@@ -93,7 +93,7 @@ public class UIMysteryDirector : MonoBehaviour
         string tlMysteryRefreshLastResult = UserdataController.GetMysteryRefreshLastResult();
         if (tlMysteryRefreshLastResult == string.Empty || refresh_flag)
         {
-			string contact = string.Empty;
+			string refreshLastResult = string.Empty;
             curMysteryGearDataList = GameDataKit.GetMysteryItemList();
             for (int i = 0; i < curMysteryGearDataList.Count; i++)
             {
@@ -101,10 +101,10 @@ public class UIMysteryDirector : MonoBehaviour
                 refreshItems[i].curnum = curMysteryGearDataList[i].curnum;
                 refreshItems[i].curprice = curMysteryGearDataList[i].curprice;
                 refreshItems[i].curdiscount = curMysteryGearDataList[i].curdiscount;
-                contact += refreshItems[i].tag + ","
+                refreshLastResult += refreshItems[i].tag + ","
                     + refreshItems[i].curnum + "," + refreshItems[i].curprice + "," + refreshItems[i].curdiscount + ";";
             }
-            UserdataController.SetMysteryRefreshLastResult(contact);
+            UserdataController.SetMysteryRefreshLastResult(refreshLastResult);
 			refresh_flag = false;
 		
         }
@@ -159,12 +159,12 @@ public class UIMysteryDirector : MonoBehaviour
 
     private string XmlStringParse(string s)
     {
-        String ss = null; 
+        String result = null; 
         string[] words = s.Split('^'); ;
         for (int i = 0; i < words.Length; i++) {
-            ss = ss + words[i] + "\n";
+            result = result + words[i] + "\n";
         }
-        return ss;
+        return result;
     }
 
     public void GearUpdate(GameObject obj)
@@ -239,14 +239,14 @@ public class UIMysteryDirector : MonoBehaviour
         MysteryUnitRefresh();
         curPrefab.SubMysteryCurItemNum();
 
-        string developcontact = string.Empty;
+        string refreshLastResult = string.Empty;
         for(int i = 0; i < mysteryGearCount; i++)
         {
            refreshItems[i].curnum = MysteryGearGrid.transform.GetChild(i).GetComponent<GearPrefab>().mystertItem_num;
-			 developcontact += refreshItems[i].tag + ","
+			 refreshLastResult += refreshItems[i].tag + ","
                     + refreshItems[i].curnum + "," + refreshItems[i].curprice + "," + refreshItems[i].curdiscount + ";";
         }
-        UserdataController.SetMysteryRefreshLastResult(developcontact);
+        UserdataController.SetMysteryRefreshLastResult(refreshLastResult);
     }
 
     public void OnMysteryGearRefreshBtnPressed()
@@ -332,9 +332,7 @@ public class UIMysteryDirector : MonoBehaviour
                 unitNumberObj.SetActive(true);
                 unitHandbookObj.SetActive(false);
 
-                string curOwnNumText = UserdataController.GetWarehouseItemNum(curGearData.tag).ToString();
-
-                MysteryGearOwnT.text = curOwnNumText.ToString();
+                MysteryGearOwnT.text = UserdataController.GetWarehouseItemNum(curGearData.tag).ToString();
                 break;
 
         }

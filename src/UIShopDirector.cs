@@ -133,7 +133,7 @@ public class UIShopDirector : MonoBehaviour
 
         string curSkinName = UserdataController.GetCurSkinName();
         UserdataController.SetCurSkinName(curSkinName);
-        curSkinData = FindSkinDataById(curSkinName);
+        curSkinData = FindSkinDataByName(curSkinName);
         CheckSkinStatus();
     }
 
@@ -188,7 +188,7 @@ public class UIShopDirector : MonoBehaviour
         return true;
     }
 
-    private ShopSkinData FindSkinDataById(string _SkinName)
+    private ShopSkinData FindSkinDataByName(string _SkinName)
     {
         foreach (ShopSkinData i in allShopSkinDataList)
         {
@@ -212,7 +212,7 @@ public class UIShopDirector : MonoBehaviour
         result = null;
         if (tempStrings2.Length != 1)
         {
-            result = tempStrings2[0] + ToolClass.ColorString("+" + tempStrings2[1], "#66CD00");
+            result = tempStrings2[0] + ToolClass.ColorString("+" + tempStrings2[1], GameDataKit.greenColor);
         }
         else
         {
@@ -583,9 +583,7 @@ public class UIShopDirector : MonoBehaviour
         weaponImgsObj.SetActive(false);
         shopGearUnitNumObj.SetActive(true);
         shopGearUnitActiveObj.SetActive(false);
-        int i = UserdataController.GetWarehouseItemNum(curGearData.warehouseTag);
-        string num = i.ToString();
-        shopGearOwnT.text = num.ToString();
+        shopGearOwnT.text = UserdataController.GetWarehouseItemNum(curGearData.warehouseTag).ToString();
 
         unitImg.sprite = curUnitSprite;
 
@@ -696,8 +694,7 @@ public class UIShopDirector : MonoBehaviour
                 }
             case "Coin":
                 {
-                    string coin = UserdataController.GetCoin().ToString();
-                    shopGearOwnT.text = coin.ToString();
+                    shopGearOwnT.text = UserdataController.GetCoin().ToString();
                     unitImg.sprite = Resources.Load("Images/Item/" + curGearData.warehouseTag, typeof(Sprite)) as Sprite;
                     break;
                 }

@@ -103,7 +103,7 @@ public class UISkinManagerInStore : MonoBehaviour {
 
 		UserdataController.SetCurSkinName (skin);
 
-		curSkinData = FindSkinDataById (skin);
+		curSkinData = FindSkinDataByName (skin);
 		CheckSkinStatus();
 	}
 
@@ -158,7 +158,7 @@ public class UISkinManagerInStore : MonoBehaviour {
 	}
 
 
-	private ShopSkinData FindSkinDataById(string _SkinName)
+	private ShopSkinData FindSkinDataByName(string _SkinName)
 	{
 		for (int i=0;i< allSkinDataList.Count;i++)
 		{
