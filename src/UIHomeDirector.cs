@@ -483,7 +483,7 @@ public class UIHomeDirector : MonoBehaviour {
         {
             if ((UserdataController.GetEnterHomeTimesCurVersion() % 5) == 4)
             {
-                int rRate = (int)Random.Range(1, 1000);
+                int rRate = Random.Range(1, 1000);
                 if (rRate > 600)
                 {
                     JBRateUsPopUp.mInstance.ShowRateUsPopUp();

@@ -84,42 +84,42 @@ public class UIUnityAdsInGame : MonoBehaviour {
     }
     void VideoPlaySucess()
     {
-        // a is 1 to 9999, split into five bands of about 20% each: above 8000 coins, above 6000
+        // rewardRoll is 1 to 9999, split into five bands of about 20% each: above 8000 coins, above 6000
         // recovery, above 4000 sprint, above 2000 rage, otherwise three Handle items.
-        int a = Random.Range(1, 10000);
-        if (a > 8000)
+        int rewardRoll = Random.Range(1, 10000);
+        if (rewardRoll > 8000)
         {
-            int v = 0;
-            // b is 1 to 999: 801 to 999 gives 3 coins, 401 to 800 gives 2, and 1 to 400 gives 1.
-            int b = Random.Range(1, 1000);
-            if (b > 800)
+            int coinNum = 0;
+            // coinRoll is 1 to 999: 801 to 999 gives 3 coins, 401 to 800 gives 2, and 1 to 400 gives 1.
+            int coinRoll = Random.Range(1, 1000);
+            if (coinRoll > 800)
             {
-                v = 3;
+                coinNum = 3;
             }
-            else if (b > 400)
+            else if (coinRoll > 400)
             {
-                v = 2;
+                coinNum = 2;
             }
             else
             {
-                v = 1;
+                coinNum = 1;
             }
-            UIGameManager.mInstance.PopTipNode("Congratulations on getting Coin X " + v.ToString() + ".");
-            UserdataController.AddCoin(v);
+            UIGameManager.mInstance.PopTipNode("Congratulations on getting Coin X " + coinNum.ToString() + ".");
+            UserdataController.AddCoin(coinNum);
         }
-        else if (a > 6000)
+        else if (rewardRoll > 6000)
         {
             //激活恢复药水
             UIGameManager.mInstance.PopTipNode("Congratulations on getting a Recovery Potion, and it's working.");
             JBRoomLogic.mInstance.localCharacter.playerLogic.UsingRecoveryPotion();
         }
-        else if (a>4000)
+        else if (rewardRoll>4000)
         {
             //激活加速药水
             UIGameManager.mInstance.PopTipNode("Congratulations on getting a Sprint Potion, and it's working.");
             JBRoomLogic.mInstance.localCharacter.playerLogic.UsingSprintPotion();
         }
-        else if (a > 2000)
+        else if (rewardRoll > 2000)
         {
             //激活狂奔药水
             UIGameManager.mInstance.PopTipNode("Congratulations on getting a Rage Potion, and it's working.");

@@ -78,7 +78,7 @@ public class UIVoteManager : MonoBehaviour {
                     JBRPC.mInstance.SendCanVoteToMaster(true);
                 }
                 else {
-                    voteFrontImage.fillAmount = 1 - (float)voteDeltaTime / (float)voteCdTimeCycle;
+                    voteFrontImage.fillAmount = 1 - voteDeltaTime / voteCdTimeCycle;
                 }
             }
         }
