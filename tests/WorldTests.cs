@@ -230,11 +230,14 @@ public class WorldTests
             "wait 4", "type Canvas/RoomNameInput " + room, "click Canvas/JoinRoomBtn", "wait 14", "move LocalPlayer -250 1 -150", "wait 4", "show");
         try
         {
+            // The role is dealt once Bo's copy shows his name: his client has then applied its own none-team attributes,
+            // which would otherwise overwrite a role that came first.
             GameObject robber = null;
             for (int i = 0; i < 300 && robber == null; i++, System.Threading.Thread.Sleep(50))
             {
                 Host.Frames(0.05f);
-                robber = JBLocalGlobalInfo.mInstance.networkPlayerList.FirstOrDefault(p => p != JBRoomLogic.mInstance.localPlayer);
+                robber = JBLocalGlobalInfo.mInstance.networkPlayerList.FirstOrDefault(p => p != JBRoomLogic.mInstance.localPlayer
+                    && p.GetComponent<RENetworkCharacter>().playerAttributes.name != "");
             }
             JBRPC.mInstance.AllocatePlayerRole(GameDataKit.GetPlayerAttributes(PunTeams.Team.robber), robber.GetComponent<PhotonView>());
             for (int i = 0; i < 600 && !UIGameManager.mInstance.gameOverNode.activeSelf; i++) { Host.Frames(0.05f); System.Threading.Thread.Sleep(50); }
